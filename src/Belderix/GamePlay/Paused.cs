@@ -1,0 +1,119 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Belderix.GamePlay
+{
+    /// <summary>
+    /// Pause screen with resume, home and replay buttons plus sensitivity and sound controls.
+    /// </summary>
+    public class Paused : MonoBehaviour
+    {
+        [SerializeField]
+        private Button resumeButton;
+
+        [SerializeField]
+        private Button homeButton;
+
+        [SerializeField]
+        private Button replayButton;
+
+        [SerializeField]
+        private MainMenuManager menuManager;
+
+        [SerializeField]
+        private Slider sensitivitySlider;
+
+        [SerializeField]
+        private Image soundImage;
+
+        private void Start()
+        {
+            if (resumeButton)
+                resumeButton.onClick.AddListener(() => { OnResumeButtonClick(); });
+
+            if (homeButton)
+                homeButton.onClick.AddListener(() => { OnHomeButtonClick(); });
+
+            if (replayButton)
+                replayButton.onClick.AddListener(() => { OnReplayButtonClick(); });
+
+            SetSound();
+        }
+
+        public IEnumerator Action()
+        {
+            yield return new WaitForSeconds(0.3f);
+            // Freezes time only after the 0.3 s scaled wait has completed.
+            Time.timeScale = 0f;
+            StopCoroutine(Action());
+        }
+
+        /// <summary>
+        /// Resume goes through DeActive, which also loads the MainMenu scene when
+        /// AdsManager.Instance exists.
+        /// </summary>
+        public void OnResumeButtonClick()
+        {
+            DeActive();
+        }
+
+        public void OnReplayButtonClick()
+        {
+            DeActive();
+            if (AdsManager.Instance)
+            {
+                AdsManager.Instance.OnReplayButton();
+            }
+        }
+
+        public void OnHomeButtonClick()
+        {
+            DeActive();
+            if (AdsManager.Instance)
+            {
+                AdsManager.Instance.OnHomeButton();
+            }
+        }
+
+        /// <summary>
+        /// Restores time scale before hiding and loading, so the loaded scene runs at normal speed.
+        /// </summary>
+        private void DeActive()
+        {
+            Time.timeScale = 1f;
+            gameObject.SetActive(false);
+            if (AdsManager.Instance != null)
+            {
+                AdsManager.Instance.LoadScene("MainMenu");
+            }
+        }
+
+        public void OnSensitivityValueChanged()
+        {
+            // Reads the slider directly, so the method takes no argument and fits a parameterless
+            // UI event.
+            menuManager.SensitivityValue = sensitivitySlider.value;
+        }
+
+        public void OnSoundButtonClick()
+        {
+            menuManager.IsSoundOn = !menuManager.IsSoundOn;
+
+            SetSound();
+        }
+
+        private void SetSound()
+        {
+            // Icon, listener pause state and volume are all refreshed from menuManager each
+            // toggle.
+            soundImage.sprite = menuManager.getSoundIcon(menuManager.IsSoundOn);
+            soundImage.SetNativeSize();
+
+            // AudioListener.pause is set equal to IsSoundOn, so audio is paused when IsSoundOn is
+            // true.
+            AudioListener.pause = menuManager.IsSoundOn;
+            AudioListener.volume = menuManager.SoundVolume;
+        }
+    }
+}
