@@ -6,7 +6,6 @@ using GoogleMobileAdsMediationTestSuite.Api;
 using System;
 using Firebase.Analytics;
 using OnePF;
-using OnePF.Samples.Popups;
 using Map = System.Collections.Generic.Dictionary<string, string>;
 
 
@@ -160,6 +159,7 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
         // Ads and purchases are initialized first, then analytics.
         InitializeFirebase();
         MediationTestSuite.OnMediationTestSuiteDismissed += HandleMediationTestSuiteDismissed;
+        StartCoroutine(CheckConsent());
     }
 
     private void OnEnable()
@@ -213,9 +213,12 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
     public static string consentValue = "false";
 
+    [Tooltip("Answers the player's country as JSON with a countryCode field.")]
+    public string consentUrl = "http://ip-api.com/json/";
+
     IEnumerator CheckConsent()
     {
-        string url = "http://ip-api.com/json/";
+        string url = consentUrl;
         WWW request = new WWW(url);
         yield return request;
 
@@ -836,6 +839,9 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
     }
     public void ShowConsentPopup()
     {
+        var x = Instantiate(DialogBox, Vector3.zero, Quaternion.identity);
+        x.GetComponent<DialogBox>().SetPopUpDetails("Consent", "Personalised Ads", "Yes", "No", "Do you allow us to use your data to show you ads personalised for you?", null, null);
+        x.transform.SetParent(CanvasObj.transform, false);
     }
 
     void ShowAgePopUp()

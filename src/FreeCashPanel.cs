@@ -280,17 +280,25 @@ public class FreeCashPanel : MonoBehaviour
 	
 	public void VideoRewards()
 	{
-		if(VideoType == videos.HeyzappRewardVideo)
+		// Every video type is served by AdsManager's rewarded video.
+		AdsManager.Instance.OnRewardedVideoCallBack += VideoRewardCallBack;
+		AdsManager.Instance.ShowRewardedVideo(RewardType == rewards.Gold ? global::RewardType.Gold : global::RewardType.Cash, videoReward);
+	}
+
+	void VideoRewardCallBack(RewardVideoResults result, global::RewardType type, int reward)
+	{
+		AdsManager.Instance.OnRewardedVideoCallBack -= VideoRewardCallBack;
+		if(result == RewardVideoResults.Completed)
 		{
-			AllAds.Instance.IncentivizedHeyApp();
-		}
-		else if(VideoType == videos.UnityRewardVideo)
-		{
-			AllAds.Instance.showUnityAdRewarded();
-		}
-		else if(VideoType == videos.Random)
-		{
-			AllAds.Instance.RandomIncentivizedAdsShow();
+			GameController game = FindObjectOfType<GameController>();
+			if(RewardType == rewards.Cash)
+			{
+				game.UpdateCash(videoReward);
+			}
+			else if(RewardType == rewards.Gold)
+			{
+				game.UpdateGold(videoReward);
+			}
 		}
 	}
 	

@@ -49,10 +49,6 @@ namespace Belderix.GamePlay
             StopCoroutine(Action());
         }
 
-        /// <summary>
-        /// Resume goes through DeActive, which also loads the MainMenu scene when
-        /// AdsManager.Instance exists.
-        /// </summary>
         public void OnResumeButtonClick()
         {
             DeActive();
@@ -64,6 +60,7 @@ namespace Belderix.GamePlay
             if (AdsManager.Instance)
             {
                 AdsManager.Instance.OnReplayButton();
+                AdsManager.Instance.LoadScene(2);
             }
         }
 
@@ -73,20 +70,18 @@ namespace Belderix.GamePlay
             if (AdsManager.Instance)
             {
                 AdsManager.Instance.OnHomeButton();
+                AdsManager.Instance.LoadScene("MainMenu");
             }
         }
 
         /// <summary>
-        /// Restores time scale before hiding and loading, so the loaded scene runs at normal speed.
+        /// Restores time scale before hiding, so the game, or the scene a button loads, runs at
+        /// normal speed.
         /// </summary>
         private void DeActive()
         {
             Time.timeScale = 1f;
             gameObject.SetActive(false);
-            if (AdsManager.Instance != null)
-            {
-                AdsManager.Instance.LoadScene("MainMenu");
-            }
         }
 
         public void OnSensitivityValueChanged()
@@ -110,9 +105,8 @@ namespace Belderix.GamePlay
             soundImage.sprite = menuManager.getSoundIcon(menuManager.IsSoundOn);
             soundImage.SetNativeSize();
 
-            // AudioListener.pause is set equal to IsSoundOn, so audio is paused when IsSoundOn is
-            // true.
-            AudioListener.pause = menuManager.IsSoundOn;
+            // Audio is paused when the sound is off.
+            AudioListener.pause = !menuManager.IsSoundOn;
             AudioListener.volume = menuManager.SoundVolume;
         }
     }

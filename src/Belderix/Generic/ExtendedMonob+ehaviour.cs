@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using TMPro;
 using Belderix.Controller;
-using Belderix.Database;
-using Belderix.Environment;
 
 #pragma warning disable 0219
 #pragma warning disable 0168

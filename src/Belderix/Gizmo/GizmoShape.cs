@@ -1,4 +1,3 @@
-using Belderix.Environment;
 #pragma warning disable 0109
 #pragma warning disable 0219
 #pragma warning disable 0162

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Purchasing;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 
 namespace Belderix.InAppStore

@@ -311,12 +311,12 @@ namespace Belderix.Mission
             }
 
             /// <summary>
-            /// The check runs before base increments, so with maxValue 3 the spots hide on the
-            /// update that moves currentValue from 3 to 4, one after completion.
+            /// The check runs before base increments, so it counts the update in progress: with
+            /// maxValue 3 the spots hide on the update that moves currentValue from 2 to 3.
             /// </summary>
             public override void UpadteMission()
             {
-                if (!isIncremented || currentValue >= maxValue)
+                if (!isIncremented || currentValue + 1 >= maxValue)
                 {
                     foreach (GameObject g in bombPlantingSpot)
                     {
@@ -369,7 +369,7 @@ namespace Belderix.Mission
 
             public override void UpadteMission()
             {
-                if (!isIncremented || currentValue >= maxValue)
+                if (!isIncremented || currentValue + 1 >= maxValue)
                 {
                     foreach (GameObject g in bombDefuseSpot)
                     {
@@ -425,7 +425,7 @@ namespace Belderix.Mission
 
             public override void UpadteMission()
             {
-                if (!isIncremented || currentValue >= maxValue)
+                if (!isIncremented || currentValue + 1 >= maxValue)
                 {
                     foreach (GameObject g in sniperObjects)
                     {

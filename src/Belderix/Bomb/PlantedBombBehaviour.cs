@@ -1,0 +1,63 @@
+using System;
+using System.Collections;
+using Belderix.Mission;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Belderix.Bomb
+{
+    /// <summary>
+    /// Enemy bomb of a defuse mission: counts down on scaled time and fails the game at zero,
+    /// unless its defuse button is pressed first.
+    /// </summary>
+    public class PlantedBombBehaviour : MonoBehaviour
+    {
+        [SerializeField]
+        private Button defuseButton;
+
+        [Tooltip("Optional: shows the time left.")]
+        [SerializeField]
+        private Text timerText;
+
+        private void Awake()
+        {
+            defuseButton.onClick.AddListener(() => { OnDefuseButtonClick(); });
+        }
+
+        /// <summary>
+        /// Starts the countdown; a second call restarts it.
+        /// </summary>
+        public void PlantingMission(float seconds)
+        {
+            StopAllCoroutines();
+            StartCoroutine(Countdown(seconds));
+        }
+
+        public void ShowButton(bool show)
+        {
+            defuseButton.gameObject.SetActive(show);
+        }
+
+        private IEnumerator Countdown(float seconds)
+        {
+            float end = Time.time + seconds;
+            while (Time.time < end)
+            {
+                if (timerText)
+                {
+                    TimeSpan left = TimeSpan.FromSeconds(Math.Ceiling(end - Time.time));
+                    timerText.text = left.Minutes.ToString("00") + ":" + left.Seconds.ToString("00");
+                }
+                yield return null;
+            }
+            GameController.Instance.OnGameFailed();
+        }
+
+        private void OnDefuseButtonClick()
+        {
+            StopAllCoroutines();
+            MissionHandler.Instance.UpdateMission(MissionType.BombDefuse);
+            ShowButton(false);
+        }
+    }
+}

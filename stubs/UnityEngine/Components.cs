@@ -1,0 +1,81 @@
+// Stand-in for the Unity engine's Animator, Collider and navigation agent (UnityEngine.AI). Not
+// Unity: the animator only keeps its parameters, and the agent walks straight to its destination.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public void SetTrigger(string name) { parameters[name] = true; }
+
+        public bool GetBool(string name)
+        {
+            return parameters.TryGetValue(name, out object v) && v is bool b && b;
+        }
+
+        public float GetFloat(string name)
+        {
+            return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
+        }
+    }
+
+    public class Collider : Component
+    {
+    }
+}
+
+namespace UnityEngine.AI
+{
+    public enum NavMeshPathStatus
+    {
+        PathComplete,
+        PathPartial,
+        PathInvalid
+    }
+
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f;
+        public float stoppingDistance;
+        public bool isStopped;
+
+        private Vector3 destination;
+        private bool hasPath;
+
+        public NavMeshPathStatus pathStatus
+        {
+            get { return hasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid; }
+        }
+
+        public float remainingDistance
+        {
+            get { return hasPath ? Vector3.Distance(transform.position, destination) : 0f; }
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            hasPath = true;
+            return true;
+        }
+
+        private void Update()
+        {
+            float left = remainingDistance;
+            if (hasPath && !isStopped && left > 0f)
+            {
+                float step = Mathf(speed * Time.deltaTime, left);
+                transform.position = transform.position + (destination - transform.position) / left * step;
+            }
+        }
+
+        private static float Mathf(float a, float b)
+        {
+            return a < b ? a : b;
+        }
+    }
+}
