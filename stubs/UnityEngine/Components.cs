@@ -68,14 +68,9 @@ namespace UnityEngine.AI
             float left = remainingDistance;
             if (hasPath && !isStopped && left > 0f)
             {
-                float step = Mathf(speed * Time.deltaTime, left);
+                float step = System.Math.Min(speed * Time.deltaTime, left);
                 transform.position = transform.position + (destination - transform.position) / left * step;
             }
-        }
-
-        private static float Mathf(float a, float b)
-        {
-            return a < b ? a : b;
         }
     }
 }
