@@ -284,11 +284,6 @@ namespace UnityEngine
             return owner.GetComponentInChildren<T>();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return owner.GetComponentInParent<T>();
-        }
-
         internal virtual bool IsEnabled
         {
             get { return true; }
