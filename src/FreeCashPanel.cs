@@ -280,7 +280,12 @@ public class FreeCashPanel : MonoBehaviour
 	
 	public void VideoRewards()
 	{
-		// Every video type is served by AdsManager's rewarded video.
+		// Every video type is served by AdsManager's rewarded video. With none loaded nothing is
+		// subscribed (a later video would credit it too); the check reloads it for the next tap.
+		if(!AdsManager.Instance.HasRewardedVideo())
+		{
+			return;
+		}
 		AdsManager.Instance.OnRewardedVideoCallBack += VideoRewardCallBack;
 		AdsManager.Instance.ShowRewardedVideo(RewardType == rewards.Gold ? global::RewardType.Gold : global::RewardType.Cash, videoReward);
 	}

@@ -26,6 +26,8 @@ namespace Belderix.InAppStore
             {
                 // Subscribed before the purchase starts so the result callback cannot be missed;
                 // the callback removes this subscription again.
+                // A failed purchase reports nothing, so its subscription is dropped here before a retry.
+                AdsManager.Instance.OnItemPurchased -= BuyButtonCallBack;
                 AdsManager.Instance.OnItemPurchased += BuyButtonCallBack;
                 AdsManager.Instance.PurchaseProduct(myData.sku);
                 AdsManager.Instance.SetEvent("Inapp Button Click :" + myData.sku);
