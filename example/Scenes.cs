@@ -202,7 +202,7 @@ namespace Example
             Engine.SetField(itemPrefab, "priceText", Label("Price", itemPrefab.transform));
             Engine.SetField(itemPrefab, "rewardText", Label("Reward", itemPrefab.transform));
             Engine.SetField(itemPrefab, "rewardImage", Picture("RewardImage", itemPrefab.transform));
-            Button("Buy", itemPrefab.transform, "Buy").onClick.AddListener(itemPrefab.Buy);
+            Button("Buy", itemPrefab.transform, "Buy");
             Engine.SetField(store, "itemPrefab", itemPrefab);
 
             var groups = new List<RewardGroup>();

@@ -280,8 +280,7 @@ public class FreeCashPanel : MonoBehaviour
 	
 	public void VideoRewards()
 	{
-		// Every video type is served by AdsManager's rewarded video. With none loaded nothing is
-		// subscribed (a later video would credit it too); the check reloads it for the next tap.
+		// Every video type is served by AdsManager's rewarded video; it subscribes only when one is ready.
 		if(!AdsManager.Instance.HasRewardedVideo())
 		{
 			return;

@@ -218,7 +218,7 @@ namespace Tests
             Assert.Equal("Big Cash Pack|3000|4.99  $", string.Join("|", new[] { "Title", "Reward", "Price" }.Select(n => Child(big, n).GetComponent<Text>().text)));
 
             OnePF.OpenIAB.SetTestPurchasesPaid(paid);
-            // The clone's Buy button lost the prefab's listener (see the report): Buy is called as it would call it.
+            // The item button's Buy is the prefab's inspector wiring, which a clone does not carry here.
             Child(store.transform, item).GetComponent<InAppItem>().Buy();
             Engine.RunFrames(3);
 
