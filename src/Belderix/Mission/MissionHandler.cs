@@ -228,8 +228,9 @@ namespace Belderix.Mission
         {
             Dialog.NoButton -= NoButtonClick;
             Dialog.YesButton -= StartMission;
-            // Declining clears the type, so StartCounter's cycling gives type 1 next.
-            currentMission.type = MissionType.None;
+            // A blank mission of type None takes StartCounter's cycling (type 1 next), so the
+            // declined mission keeps its own type for a later offer.
+            currentMission = new Mission();
             StartCounter();
         }
 
