@@ -1,0 +1,352 @@
+using System.Collections.Generic;
+using Example;
+using OnePF;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class AdsTests : GameTest
+    {
+        [Theory]
+        [InlineData(true, "banner-bottom (Bottom)", "banner-top (Top)")]
+        [InlineData(false, "banner-top (Top)", "banner-bottom (Bottom)")]
+        public void ShowingOneSmartBannerHidesTheOther(bool bottom, string shown, string hidden)
+        {
+            StartGame();
+            Log.Clear();
+
+            if (bottom)
+            {
+                AdsManager.Instance.ShowBannerBottom();
+            }
+            else
+            {
+                AdsManager.Instance.ShowBannerTop();
+            }
+
+            Assert.Equal(new[] { "BannerView " + hidden + " Hide", "BannerView " + shown + " Show" }, Log);
+        }
+
+        [Fact]
+        public void CustomAdShowsTheRectangleOnEnableAgainAfterASecondAndHidesItOnDisable()
+        {
+            StartGame();
+            var holder = new GameObject("Holder");
+            holder.SetActive(false);
+            new GameObject("CustomAd").AddComponent<CustomAd>().transform.SetParent(holder.transform, false);
+            Log.Clear();
+
+            holder.SetActive(true);
+            Assert.Equal(1, Count("banner-rect (0, 100) Show"));
+            Engine.RunSeconds(1.1f);
+            Assert.Equal(2, Count("banner-rect (0, 100) Show"));
+            holder.SetActive(false);
+            Assert.Equal(1, Count("banner-rect (0, 100) Hide"));
+
+            // Disabled within the second: the later show never comes.
+            holder.SetActive(true);
+            Engine.RunSeconds(0.5f);
+            holder.SetActive(false);
+            Engine.RunSeconds(1f);
+            Assert.Equal(3, Count("banner-rect (0, 100) Show"));
+            Assert.Equal(2, Count("banner-rect (0, 100) Hide"));
+        }
+
+        [Theory]
+        [InlineData("OnLoading", "loading")]
+        [InlineData("OnHomeButton", "home")]
+        [InlineData("OnNextButton", "next")]
+        [InlineData("OnReplayButton", "replay")]
+        [InlineData("OnGamePause", "pause")]
+        [InlineData("OnGameFail", "fail")]
+        [InlineData("OnGameComplete", "complete")]
+        [InlineData("OnMoreGames", "moregames")]
+        [InlineData("OnExitScreen", "exit")]
+        [InlineData("OnSettingsScreen", "settings")]
+        public void EachPlacementShowsItsLoadedAdUnlessAdsAreRemovedAndAClosedAdReloads(string placement, string id)
+        {
+            string ad = "InterstitialAd interstitial-" + id + " ";
+            SceneManager.LoadScene(0);
+            Engine.RunFrame();
+            // Before its ad is requested the placement shows nothing.
+            Place(placement);
+            Engine.RunSeconds(3f);
+            PlayerPrefs.SetString("RemoveAds", "true");
+            Place(placement);
+            Assert.False(Logged(ad + "Show"));
+
+            PlayerPrefs.SetString("RemoveAds", "false");
+            Place(placement);
+            Assert.Equal(1, Count(ad + "Show"));
+            Log.Clear();
+            Engine.RunFrame();
+
+            Assert.Equal(new[] { ad + "OnAdClosed", "___Interstitial___OnAdClosed", ad + "LoadAd" }, Log.GetRange(0, 3));
+        }
+
+        [Fact]
+        public void RewardedVideoEndsInTheCallbackWithTheAskedRewardOncePerShow()
+        {
+            StartGame();
+            var results = new List<string>();
+            AdsManager.Instance.OnRewardedVideoCallBack += (result, type, amount) => results.Add(result + " " + type + " " + amount);
+
+            AdsManager.Instance.ShowRewardedVideo(RewardType.Cash, 100);
+            Engine.RunFrame();
+            Assert.Equal(new[] { "Completed Cash 100" }, results);
+
+            // The watched video is gone until HasRewardedVideo loads another.
+            AdsManager.Instance.ShowRewardedVideo(RewardType.Gold, 5);
+            Engine.RunFrame();
+            Assert.Single(results);
+            Assert.True(AdsManager.Instance.HasRewardedVideo());
+            AdsManager.Instance.ShowRewardedVideo(RewardType.Gold, 5);
+            Engine.RunFrame();
+            Assert.Equal(new[] { "Completed Cash 100", "Completed Gold 5" }, results);
+        }
+
+        [Fact]
+        public void AnalyticsReceivesTheLoginEventsAndScreenNames()
+        {
+            StartGame();
+            Assert.Equal(1, Count("FirebaseAnalytics.LogEvent login"));
+
+            AdsManager.Instance.SetEvent("Menu Open");
+            AdsManager.Instance.CustomEvent("Won");
+            AdsManager.Instance.SetScreenName("Store");
+            AdsManager.Instance.OnGameComplete();
+
+            Assert.True(Logged("FirebaseAnalytics.LogEvent Menu Open"));
+            Assert.True(Logged("FirebaseAnalytics.LogEvent CriticalSquadFFLevel_00_Won"));
+            Assert.True(Logged("FirebaseAnalytics.SetCurrentScreen Store Active"));
+            Assert.True(Logged("FirebaseAnalytics.LogEvent CriticalSquadFFLevel_00_Completed"));
+        }
+
+        [Fact]
+        public void OnlyAPaidPurchaseRaisesItemPurchased()
+        {
+            SceneManager.LoadScene(0);
+            Engine.RunFrame();
+            var purchased = new List<string>();
+            AdsManager.Instance.OnItemPurchased += (result, sku) => purchased.Add(result + " " + sku);
+            // Billing answers on a later frame; until then nothing is asked of the store.
+            AdsManager.Instance.PurchaseProduct("cash_pack");
+            Assert.False(Logged("OpenIAB.purchaseProduct"));
+            Engine.RunFrame();
+
+            AdsManager.Instance.PurchaseProduct("cash_pack");
+            Engine.RunFrame();
+            Assert.Empty(purchased);
+            OpenIAB.SetTestPurchasesPaid(true);
+            AdsManager.Instance.PurchaseProduct("cash_pack");
+            Engine.RunFrame();
+
+            Assert.Equal(new[] { "True cash_pack" }, purchased);
+        }
+
+        [Fact]
+        public void RemoveAdsPopUpStoresRemoveAdsOnlyForAPaidRemoveAdsPurchase()
+        {
+            StartGame();
+            AdsManager.Instance.ShowRemoveAdsPopUp();
+            Click("RemoveAdsPopUp", "Yes");
+            Assert.True(Logged("OpenIAB.purchaseProduct remove_ads"));
+            Engine.RunFrame();
+            Assert.Equal("", PlayerPrefs.GetString("RemoveAds"));
+
+            OpenIAB.SetTestPurchasesPaid(true);
+            AdsManager.Instance.PurchaseProduct("cash_pack");
+            Engine.RunFrame();
+            Assert.Equal("", PlayerPrefs.GetString("RemoveAds"));
+            AdsManager.Instance.ShowRemoveAdsPopUp();
+            Click("RemoveAdsPopUp", "Yes");
+            Engine.RunFrame();
+            Assert.Equal("true", PlayerPrefs.GetString("RemoveAds"));
+
+            AdsManager.Instance.ShowRemoveAdsPopUp();
+            Assert.Null(Box("RemoveAdsPopUp"));
+        }
+
+        [Fact]
+        public void MediationTestSuiteDismissalIsHandled()
+        {
+            StartGame();
+
+            AdsManager.Instance.ShowMediationTestSuite();
+            Engine.RunFrame();
+
+            Assert.True(Logged("MediationTestSuite.Show app-example"));
+            Assert.Equal(1, Count("HandleMediationTestSuiteDismissed event received"));
+        }
+
+        [Fact]
+        public void AdTestPanelButtonsReachAdsManager()
+        {
+            StartGame();
+            AdsTestManager panel = new GameObject("AdsTest").AddComponent<AdsTestManager>();
+            OpenIAB.SetTestPurchasesPaid(true);
+
+            panel.ShowBannerTop();
+            panel.HideBannerRect();
+            panel.GameFailPanel();
+            panel.OnFirebase();
+            panel.ShowAdmobRewardBasedVideo();
+            panel.PurchaseProduct("coin_pack");
+            Engine.RunFrame();
+
+            Assert.True(Logged("BannerView banner-top (Top) Show"));
+            Assert.True(Logged("BannerView banner-rect (0, 100) Hide"));
+            Assert.True(Logged("InterstitialAd interstitial-fail Show"));
+            Assert.True(Logged("FirebaseAnalytics.LogEvent AdsManager_Test"));
+            Assert.True(Logged("RewardBasedVideoAd rewarded-video OnAdRewarded"));
+            Assert.True(Logged("Purchaed coin_pack"));
+        }
+
+        [Fact]
+        public void RateUsYesOpensTheStoreAndIsNotAskedAgain()
+        {
+            StartGame();
+            AdsManager.Instance.ShowRateUsPopUp();
+            Click("RateUsPopUp", "No");
+            Assert.Null(Box("RateUsPopUp"));
+            Assert.False(Logged("Application.OpenURL"));
+
+            AdsManager.Instance.ShowRateUsPopUp();
+            Click("RateUsPopUp", "Yes");
+            Assert.True(Logged("Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.shooter"));
+            Assert.Equal("true", PlayerPrefs.GetString("RateUsClicked"));
+
+            AdsManager.Instance.ShowRateUsPopUp();
+            Assert.Null(Box("RateUsPopUp"));
+        }
+
+        [Theory]
+        [InlineData("Yes", "true", false)]
+        [InlineData("No", "false", true)]
+        public void IPPermissionAnswerIsStoredAndOnlyYesEndsTheQuestion(string button, string stored, bool askedAgain)
+        {
+            StartGame();
+            AdsManager.Instance.ShowIPPermissionPopUp();
+            Click("IPPermission", button);
+
+            Assert.Equal(stored, PlayerPrefs.GetString("IPPermission"));
+            Assert.Equal("true", PlayerPrefs.GetString("PermissionGranted"));
+            AdsManager.Instance.ShowIPPermissionPopUp();
+            Assert.Equal(askedAgain, Box("IPPermission") != null);
+        }
+
+        [Theory]
+        [InlineData("Cancel", "Details", true, true)]
+        [InlineData("", "Details", false, true)]
+        [InlineData("Cancel", "", false, false)]
+        public void ShowPopUpPicksTheLayoutFromItsTexts(string negative, string instruction, bool twoButtons, bool hasInstruction)
+        {
+            StartGame();
+
+            AdsManager.Instance.ShowPopUp("Offer", "Heading", "Collect", negative, instruction);
+
+            DialogBox box = Box("Offer").GetComponent<DialogBox>();
+            Assert.Equal("Heading", box.headingText.text);
+            Assert.Equal("Collect", box.positiveButton.GetComponentInChildren<Text>().text);
+            Assert.Equal(twoButtons, box.negativeButton.gameObject.activeSelf);
+            Assert.Equal(twoButtons, box.negativeButton.GetComponentInChildren<Text>().text == negative);
+            Assert.Equal(hasInstruction, box.instructionText.gameObject.activeSelf && box.instructionText.text == instruction);
+        }
+
+        [Theory]
+        [InlineData("Yes", null, "False")]
+        [InlineData("No", "Yes", "True")]
+        [InlineData("No", "No", "False")]
+        public void EuCountryAsksTheAgeThenConsentAndStoresTheAnswer(string under16, string consent, string stored)
+        {
+            StartIn("{\"status\":\"success\",\"countryCode\":\"DE\"}");
+            Assert.NotNull(Box("AgePopUp"));
+
+            Click("AgePopUp", under16);
+            if (consent != null)
+            {
+                Click("Consent", consent);
+            }
+
+            Assert.Null(Box("AgePopUp"));
+            Assert.Null(Box("Consent"));
+            Assert.Equal(stored, PlayerPrefs.GetString("UserConsent"));
+            Assert.Equal("true", PlayerPrefs.GetString("ConsentReceived"));
+        }
+
+        [Theory]
+        [InlineData("{\"status\":\"success\",\"countryCode\":\"US\"}", null)]
+        [InlineData("{\"status\":\"success\",\"countryCode\":\"FR\"}", "true")]
+        [InlineData("", null)]
+        public void NoConsentIsAskedOutsideTheEuOnceAnsweredOrWithoutAnAnswer(string answer, string received)
+        {
+            if (received != null)
+            {
+                PlayerPrefs.SetString("ConsentReceived", received);
+            }
+
+            StartIn(answer);
+
+            Assert.Null(Box("AgePopUp"));
+            Assert.False(Logged("asking consent"));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PrivacyPolicyButtonOpensThePolicyWhenAdsManagerExists(bool withAds)
+        {
+            if (withAds)
+            {
+                StartGame();
+            }
+            var holder = new GameObject("Holder");
+            holder.SetActive(false);
+            Consent consent = Scenes.Ui("Consent", holder.transform).AddComponent<Consent>();
+            consent.privayPolicyButton = Scenes.Button("PrivacyPolicy", consent.transform, "Privacy Policy");
+            holder.SetActive(true);
+
+            consent.privayPolicyButton.onClick.Invoke();
+
+            Assert.Equal(withAds, Logged("Application.OpenURL: https://privacy-policy.example/"));
+        }
+
+        /// <summary>
+        /// Starts the game with the country check answered by a local file, and lets the answer in.
+        /// </summary>
+        private static void StartIn(string answer)
+        {
+            Scenes.ConsentUrl = "file://" + TempFile("consent.json", answer);
+            StartGame();
+            // The file is read off the frame loop.
+            System.Threading.Thread.Sleep(100);
+            Engine.RunFrames(2);
+        }
+
+        private static void Place(string placement)
+        {
+            typeof(AdsManager).GetMethod(placement).Invoke(AdsManager.Instance, null);
+        }
+
+        /// <summary>
+        /// The pop-up of that name under AdsManager's canvas.
+        /// </summary>
+        protected static GameObject Box(string name)
+        {
+            return Child(AdsManager.Instance.CanvasObj.transform, name);
+        }
+
+        /// <summary>
+        /// Presses a button of a pop-up once its listeners are added, and lets it close.
+        /// </summary>
+        protected static void Click(string box, string button)
+        {
+            Engine.RunFrame();
+            Child(Box(box).transform, button).GetComponent<Button>().onClick.Invoke();
+            Engine.RunFrame();
+        }
+    }
+}
