@@ -142,9 +142,10 @@ namespace Tests
             Assert.Empty(purchased);
             OpenIAB.SetTestPurchasesPaid(true);
             AdsManager.Instance.PurchaseProduct("cash_pack");
+            AdsManager.Instance.PurchaseProduct("coin_pack");
             Engine.RunFrame();
 
-            Assert.Equal(new[] { "True cash_pack" }, purchased);
+            Assert.Equal(new[] { "True cash_pack", "True coin_pack" }, purchased);
         }
 
         [Fact]
@@ -242,6 +243,7 @@ namespace Tests
         [InlineData("Cancel", "Details", true, true)]
         [InlineData("", "Details", false, true)]
         [InlineData("Cancel", "", false, false)]
+        [InlineData("", "", false, false)]
         public void ShowPopUpPicksTheLayoutFromItsTexts(string negative, string instruction, bool twoButtons, bool hasInstruction)
         {
             StartGame();
@@ -321,9 +323,14 @@ namespace Tests
         {
             Scenes.ConsentUrl = "file://" + TempFile("consent.json", answer);
             StartGame();
-            // The file is read off the frame loop.
-            System.Threading.Thread.Sleep(100);
-            Engine.RunFrames(2);
+            // The file is read off the frame loop: run frames until the pop-up is up, or until a
+            // read started after AdsManager's is done and a few frames more.
+            var probe = new WWW(Scenes.ConsentUrl);
+            for (int after = 0; Box("AgePopUp") == null && after < 5; after += probe.isDone ? 1 : 0)
+            {
+                System.Threading.Thread.Sleep(10);
+                Engine.RunFrame();
+            }
         }
 
         private static void Place(string placement)
