@@ -625,7 +625,7 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
         rewardBasedVideo.OnAdRewarded -= RewardBasedVideo_OnAdRewarded;
         // Completed is the only result this class ever reports.
         _rewardVideoResults = RewardVideoResults.Completed;
-        OnRewardedVideoCallBack?.Invoke(_rewardVideoResults, _rewardType, _rewardValue);
+        OnRewardedVideoCallBack(_rewardVideoResults, _rewardType, _rewardValue);
     }
 
     #endregion

@@ -194,6 +194,9 @@ namespace Tests
             panel.HideBannerRect();
             panel.GameFailPanel();
             panel.OnFirebase();
+            // The panel's video button leaves the reward to whoever listens.
+            string reward = null;
+            AdsManager.Instance.OnRewardedVideoCallBack += (result, type, amount) => reward = result + " " + type + " " + amount;
             panel.ShowAdmobRewardBasedVideo();
             panel.PurchaseProduct("coin_pack");
             Engine.RunFrame();
@@ -202,7 +205,7 @@ namespace Tests
             Assert.True(Logged("BannerView banner-rect (0, 100) Hide"));
             Assert.True(Logged("InterstitialAd interstitial-fail Show"));
             Assert.True(Logged("FirebaseAnalytics.LogEvent AdsManager_Test"));
-            Assert.True(Logged("RewardBasedVideoAd rewarded-video OnAdRewarded"));
+            Assert.Equal("Completed Cash 100", reward);
             Assert.True(Logged("Purchaed coin_pack"));
         }
 
@@ -317,20 +320,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// Starts the game with the country check answered by a local file, and lets the answer in.
+        /// Starts the game with the country check answered by a local file.
         /// </summary>
         private static void StartIn(string answer)
         {
             Scenes.ConsentUrl = "file://" + TempFile("consent.json", answer);
             StartGame();
-            // The file is read off the frame loop: run frames until the pop-up is up, or until a
-            // read started after AdsManager's is done and a few frames more.
-            var probe = new WWW(Scenes.ConsentUrl);
-            for (int after = 0; Box("AgePopUp") == null && after < 5; after += probe.isDone ? 1 : 0)
-            {
-                System.Threading.Thread.Sleep(10);
-                Engine.RunFrame();
-            }
         }
 
         private static void Place(string placement)

@@ -29,7 +29,7 @@ namespace Tests
                 + "<Game>" + Game("one") + "</Game><Game>" + Game("two") + "</Game></Android></MoreGames>";
             LoadAssets more = MoreGames(account, new LoadAssets.MoreGame { Name = name, URL = "file://" + TempFile("games.xml", xml) });
             Transform panel = more.Panel.transform;
-            RunUntil(() => more.Feature.sprite != null && panel.childCount == 2 && Child(panel, "2").GetComponent<Image>().sprite != null);
+            Engine.RunFrames(3);
 
             Assert.NotNull(Child(panel, "1").GetComponent<Image>().sprite);
             Child(panel, "2").GetComponent<Button>().onClick.Invoke();
@@ -43,7 +43,8 @@ namespace Tests
         public void MoreGamesWithoutALinkForTheAccountLogsTheErrorAndAddsNoButton()
         {
             LoadAssets more = MoreGames(LoadAssets.accounts.GalleVio, new LoadAssets.MoreGame { Name = "PrireTia", URL = "file:///nowhere.xml" });
-            RunUntil(() => Logged("ERROR: "));
+            Engine.RunFrames(2);
+            Assert.True(Logged("ERROR: "));
 
             Assert.Equal(0, more.Panel.transform.childCount);
             Assert.Null(more.Feature.sprite);
@@ -275,18 +276,6 @@ namespace Tests
             more.ItemPrefeb.AddComponent<Button>();
             holder.SetActive(true);
             return more;
-        }
-
-        // The downloads read files on other threads: frames run until they are in, or 5 s pass.
-        private static void RunUntil(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(5);
-            do
-            {
-                Engine.RunFrame();
-                System.Threading.Thread.Sleep(1);
-            }
-            while (!done() && DateTime.Now < end);
         }
 
         private static FreeCashPanel FreeCash(FreeCashPanel.rewards type)

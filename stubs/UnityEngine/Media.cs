@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's WWW download, Texture2D and Sprite. Not Unity: WWW reads file://
-// URLs from disk and http(s) URLs with HttpClient; a texture keeps only the size of a PNG it loads.
+// URLs from disk at once and http(s) URLs with HttpClient; a texture keeps only the size of a PNG it loads.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -17,7 +17,15 @@ namespace UnityEngine
         {
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
             {
-                download = Task.Run(() => File.ReadAllBytes(new Uri(url).LocalPath));
+                // A local file is read at once, so its download is done by the next frame.
+                try
+                {
+                    download = Task.FromResult(File.ReadAllBytes(new Uri(url).LocalPath));
+                }
+                catch (Exception e)
+                {
+                    download = Task.FromException<byte[]>(e);
+                }
             }
             else if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
