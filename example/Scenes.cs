@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Belderix.Area;
 using Belderix.Bomb;
@@ -13,6 +14,7 @@ using Belderix.Inventory;
 using Belderix.Mission;
 using Belderix.UI;
 using Belderix.Waves;
+using Tapjoy;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -30,6 +32,12 @@ namespace Example
         /// Where AdsManager asks for the player's country: a file on this machine.
         /// </summary>
         public static string ConsentUrl = "file://" + Path.Combine(AppContext.BaseDirectory, "country.json");
+
+        /// <summary>
+        /// The menu account's more-games list: the shipped moregames.xml, its icon links made for
+        /// this folder.
+        /// </summary>
+        public static string MoreGamesUrl = "file://" + Linked("moregames.xml");
 
         private static MainMenuManager menuManager;
         private static InventoryDetail inventory;
@@ -142,7 +150,7 @@ namespace Example
             ads.onExitInterstitialId = "interstitial-exit";
             ads.onSettingsInterstitialId = "interstitial-settings";
             ads.admobRewardBasedVideoAdId = "rewarded-video";
-            ads.skus = new[] { "remove_ads", "cash_pack", "coin_pack" };
+            ads.skus = new[] { "remove_ads", "cash_pack", "big_cash_pack", "coin_pack" };
 
             new GameObject("StartUpScene").AddComponent<StartUpScene>();
         }
@@ -184,25 +192,73 @@ namespace Example
             Engine.SetField(menu, "menuPanel", menuPanel);
             Engine.SetField(menu, "cashText", Label("Cash", menuPanel.transform));
             Engine.SetField(menu, "coinsText", Label("Coins", menuPanel.transform));
+            Label("Title", menuPanel.transform, "Main Menu").gameObject.AddComponent<TypeWritingEffect>();
             Button("Store", menuPanel.transform, "Store").onClick.AddListener(menu.OnStoreButtonClick);
 
             GameObject storePanel = Ui("StorePanel", canvas.transform, false);
             Engine.SetField(menu, "storePanel", storePanel);
-            Store(storePanel.transform);
+            InAppStore store = Store(storePanel.transform, true);
+            Button("Back", store.transform, "Back").onClick.AddListener(store.OnBackButtonClick);
+
+            MoreGames(canvas.transform, menuPanel.transform);
+            DailySpin(canvas.transform, menuPanel.transform);
+            Consent consent = Ui("Consent", canvas.transform).AddComponent<Consent>();
+            consent.privayPolicyButton = Button("PrivacyPolicy", consent.transform, "Privacy Policy");
+
+            // A test panel: it opens only when activated.
+            AdsTestManager adsTest = Ui("AdsTest", canvas.transform, false).AddComponent<AdsTestManager>();
+            foreach (MethodInfo handler in typeof(AdsTestManager).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                // The purchase and price buttons name one of the store's products.
+                Engine.Wire(Button(handler.Name, adsTest.transform, handler.Name).onClick, adsTest, handler.Name, handler.GetParameters().Length == 1 ? "coin_pack" : null);
+            }
+        }
+
+        private static void MoreGames(Transform canvas, Transform menuPanel)
+        {
+            GameObject panel = Ui("MoreGames", canvas, false);
+            LoadAssets more = panel.AddComponent<LoadAssets>();
+            more.LinksData = new[] { new LoadAssets.MoreGame { Name = more.Account.ToString(), URL = MoreGamesUrl } };
+            more.Panel = Ui("Panel", panel.transform).GetComponent<RectTransform>();
+            more.Cell = Ui("Cell", panel.transform).GetComponent<RectTransform>();
+            more.Feature = Ui("Feature", panel.transform).AddComponent<Image>();
+            more.Feature.gameObject.AddComponent<Button>().onClick.AddListener(more.OnFeatureClick);
+            more.ItemPrefeb = Ui("Item", panel.transform, false);
+            more.ItemPrefeb.AddComponent<Image>();
+            more.ItemPrefeb.AddComponent<Button>();
+            Button("MoreGamesButton", menuPanel, "More Games").onClick.AddListener(() => panel.SetActive(true));
+        }
+
+        private static void DailySpin(Transform canvas, Transform menuPanel)
+        {
+            new GameObject("DailySpinManager").AddComponent<DailySpinManager>();
+            GameObject panel = Ui("DailySpin", canvas, false);
+            DailySpinUIController spin = panel.AddComponent<DailySpinUIController>();
+            spin.refBonus = panel.AddComponent<DailyBonusController>();
+            Engine.SetField(spin.refBonus, "spinUIController", spin);
+            spin.playBtn = Button("Play", panel.transform, "Play");
+            Engine.Wire(spin.playBtn.onClick, spin, "ButtonPressed", "Play");
+            spin.buyspinBtn = Button("BuySpin", panel.transform, "Buy Spin");
+            Engine.Wire(spin.buyspinBtn.onClick, spin, "ButtonPressed", "buySpin");
+            Engine.Wire(Button("Exit", panel.transform, "Exit").onClick, spin, "ButtonPressed", "Exit");
+            spin.rewardPanel = Ui("RewardPanel", panel.transform, false);
+            spin.rewardText = Label("RewardText", spin.rewardPanel.transform);
+            Engine.Wire(Button("OK", spin.rewardPanel.transform, "OK").onClick, spin, "rewardOK");
+            Button("DailySpinButton", menuPanel, "Daily Spin").onClick.AddListener(() => panel.SetActive(true));
         }
 
         /// <summary>
         /// The in-app store with its item prefab, a group per reward type and three products.
         /// </summary>
-        public static InAppStore Store(Transform parent)
+        public static InAppStore Store(Transform parent, bool active)
         {
-            InAppStore store = Ui("InAppStore", parent).AddComponent<InAppStore>();
+            InAppStore store = Ui("InAppStore", parent, active).AddComponent<InAppStore>();
             InAppItem itemPrefab = Ui("InAppItem", store.transform, false).AddComponent<InAppItem>();
             Engine.SetField(itemPrefab, "titleText", Label("Title", itemPrefab.transform));
             Engine.SetField(itemPrefab, "priceText", Label("Price", itemPrefab.transform));
             Engine.SetField(itemPrefab, "rewardText", Label("Reward", itemPrefab.transform));
             Engine.SetField(itemPrefab, "rewardImage", Picture("RewardImage", itemPrefab.transform));
-            Button("Buy", itemPrefab.transform, "Buy");
+            Engine.Wire(Button("Buy", itemPrefab.transform, "Buy").onClick, itemPrefab, "Buy");
             Engine.SetField(store, "itemPrefab", itemPrefab);
 
             var groups = new List<RewardGroup>();
@@ -219,8 +275,6 @@ namespace Example
                 new ItemData { title = "Big Cash Pack", sku = "big_cash_pack", defaultPrice = 4.99f, reward = 3000, typeOfReward = TypeOfReward.Cash, rewardSprite = Blank() },
                 new ItemData { title = "Coin Pack", sku = "coin_pack", defaultPrice = 1.99f, reward = 50, typeOfReward = TypeOfReward.Coin, rewardSprite = Blank() },
             });
-            Button("Back", store.transform, "Back").onClick.AddListener(store.OnBackButtonClick);
-            Button("Exit", store.transform, "Exit").onClick.AddListener(store.OnExitButtonClick);
             return store;
         }
 
@@ -237,15 +291,16 @@ namespace Example
             game.menuManager = MenuManager;
             game.fpsPlayer = new GameObject("Player");
             game.fpsPlayer.AddComponent<CollisionDetector>();
+            game.fpsPlayer.AddComponent<Collider>();
 
             GameObject canvas = Ui("Canvas", null);
             game.uiController = canvas.AddComponent<UIController>();
             Engine.SetField(game.uiController, "timerText", Label("Timer", canvas.transform, "", false));
             Engine.SetField(game.uiController, "killCountText", Label("KillCount", canvas.transform));
             Engine.SetField(game.uiController, "inputControl", game.inputControl);
-            GameObject storePanel = Ui("StorePanel", canvas.transform, false);
-            Store(storePanel.transform);
-            Engine.SetField(game.uiController, "inAppStore", storePanel);
+            InAppStore store = Store(canvas.transform, false);
+            Button("Exit", store.transform, "Exit").onClick.AddListener(store.OnExitButtonClick);
+            Engine.SetField(game.uiController, "inAppStore", store.gameObject);
 
             game.wavesHandler = new GameObject("Waves").AddComponent<WavesHandler>();
             var defaultPickups = new GameObject("DefaultPickups");
@@ -257,12 +312,36 @@ namespace Example
                 Engine.SetField(missionUI, text, Label(text, missionUI.transform));
             }
             Engine.SetField(missionUI, "iconImage", Picture("Icon", missionUI.transform));
+            Picture("Warning", missionUI.transform).gameObject.AddComponent<WarningAnimationController>();
 
             Missions(missionUI, defaultPickups);
             Screens(canvas.transform, game);
             Dialog(canvas.transform);
             InventoryPanel(canvas.transform);
+            FreeCash(canvas.transform);
             World();
+        }
+
+        /// <summary>
+        /// The free-cash panel is a prefab: the HUD button opens a new one, and closing destroys it.
+        /// </summary>
+        private static void FreeCash(Transform canvas)
+        {
+            FreeCashPanel cash = Ui("FreeCashPanel", Ui("Prefabs", canvas, false).transform).AddComponent<FreeCashPanel>();
+            cash.FreeCashTimeTxt = Label("Time", cash.transform);
+            cash.Panels = new[] { "MainPanel", "TimerRewardPanel_No_Timer", "TimerRewardPanel_timer_running", "TapjoyPanel", "VideoCashPanel" }
+                .Select(name => new FreeCashPanel.PanelSystem { panel = Ui(name, cash.transform, false) }).ToArray();
+            foreach (FreeCashPanel.PanelSystem panel in cash.Panels)
+            {
+                panel.TitleMsg = Label("Title", panel.panel.transform);
+            }
+            Transform main = cash.Panels[0].panel.transform;
+            Engine.Wire(Button("Collect", main, "Collect").onClick, cash, "CollectTimerReward");
+            Engine.Wire(Button("Video", main, "Watch Video").onClick, cash, "VideoRewards");
+            Engine.Wire(Button("Offers", main, "Offers").onClick, cash, "TapJoyRewards");
+            Engine.Wire(Button("Close", main, "Close").onClick, cash, "ClosePanel", "MainPanel");
+            Button("FreeCashButton", canvas, "Free Cash").onClick.AddListener(() => UnityEngine.Object.Instantiate(cash.gameObject, canvas));
+            new GameObject("Tapjoy").AddComponent<TapJoy_Controller>();
         }
 
         /// <summary>
@@ -285,7 +364,6 @@ namespace Example
             GameObject bomb = WorldObject("PlantedBomb", 29, new Vector3(200f, 0f, 0f), false);
             PlantedBombBehaviour planted = bomb.AddComponent<PlantedBombBehaviour>();
             Engine.SetField(planted, "defuseButton", Button("DefuseButton", bomb.transform, "Defuse", false));
-            Engine.SetField(planted, "timerText", Label("BombTimer", bomb.transform));
             AddMission(handler, "DefusingMission", "bombDefuseSpot", bomb);
 
             GameObject hostage = WorldObject("Hostage", 0, new Vector3(250f, 0f, 0f), false);
@@ -324,6 +402,7 @@ namespace Example
             Engine.SetField(paused, "menuManager", MenuManager);
             Engine.SetField(paused, "sensitivitySlider", Ui("Sensitivity", paused.transform).AddComponent<Slider>());
             Engine.SetField(paused, "soundImage", Picture("Sound", paused.transform));
+            Ui("RectangleAd", paused.transform).AddComponent<CustomAd>();
 
             GameCompleted completed = Ui("GameCompleted", canvas, false).AddComponent<GameCompleted>();
             Engine.SetField(completed, "popUp", Ui("PopUp", completed.transform).GetComponent<RectTransform>());
@@ -356,8 +435,10 @@ namespace Example
             Engine.SetField(system, "inventoryDetail", Inventory);
             Engine.SetField(system, "panel", Ui("Items", system.transform).transform);
             GameObject itemPrefab = Ui("InventoryItem", Ui("Prefabs", system.transform, false).transform);
-            itemPrefab.AddComponent<Button>();
-            Engine.SetField(system, "itemPrefab", InventoryItem(itemPrefab, itemPrefab.transform, null));
+            Button use = itemPrefab.AddComponent<Button>();
+            InventoryItem item = InventoryItem(itemPrefab, itemPrefab.transform, null);
+            Engine.Wire(use.onClick, item, "Use");
+            Engine.SetField(system, "itemPrefab", item);
         }
 
         /// <summary>
@@ -402,6 +483,15 @@ namespace Example
         #endregion
 
         #region Building blocks
+
+        // Writes a shipped file of this folder with its {folder} links made for the folder.
+        private static string Linked(string name)
+        {
+            string folder = AppContext.BaseDirectory.TrimEnd('/');
+            string path = Path.Combine(folder, "linked-" + name);
+            File.WriteAllText(path, File.ReadAllText(Path.Combine(folder, name)).Replace("{folder}", folder));
+            return path;
+        }
 
         /// <summary>
         /// A blank placeholder for the art.

@@ -250,10 +250,10 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
     {
         // When countryCode was never set it stays null, matches nothing here, and no consent is
         // requested.
-        if (countryCode == "BE" || countryCode == "EL" || countryCode == "LT" || countryCode == "PT" || countryCode == "BG" || countryCode == "ES" || countryCode == "LU"
+        if (countryCode == "BE" || countryCode == "GR" || countryCode == "LT" || countryCode == "PT" || countryCode == "BG" || countryCode == "ES" || countryCode == "LU"
             || countryCode == "RO" || countryCode == "CZ" || countryCode == "FR" || countryCode == "HU" || countryCode == "SI" || countryCode == "DK" || countryCode == "HR" ||
             countryCode == "MT" || countryCode == "SK" || countryCode == "DE" || countryCode == "IT" || countryCode == "NL" || countryCode == "FI" || countryCode == "EE" || countryCode == "CY" ||
-            countryCode == "AT" || countryCode == "SE" || countryCode == "IE" || countryCode == "LV" || countryCode == "PL" || countryCode == "UK" || countryCode == "CH" || countryCode == "NO" || 
+            countryCode == "AT" || countryCode == "SE" || countryCode == "IE" || countryCode == "LV" || countryCode == "PL" || countryCode == "GB" || countryCode == "CH" || countryCode == "NO" || 
             countryCode == "IS" || countryCode == "LI" )
         {
             // Only an exact "false" asks again. The key defaults to "false" when absent, and
@@ -625,7 +625,7 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
         rewardBasedVideo.OnAdRewarded -= RewardBasedVideo_OnAdRewarded;
         // Completed is the only result this class ever reports.
         _rewardVideoResults = RewardVideoResults.Completed;
-        OnRewardedVideoCallBack(_rewardVideoResults, _rewardType, _rewardValue);
+        OnRewardedVideoCallBack?.Invoke(_rewardVideoResults, _rewardType, _rewardValue);
     }
 
     #endregion

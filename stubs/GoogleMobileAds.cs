@@ -4,7 +4,7 @@
 // a shown rewarded video is watched to the end and rewards on the next frame.
 // Log lines: "MobileAds.Initialize <appId>", "BannerView <adUnitId> (<position>) LoadAd <size>|Show|Hide",
 // "InterstitialAd <adUnitId> LoadAd|Show|OnAdClosed|not loaded: nothing shown",
-// "RewardBasedVideoAd <adUnitId> LoadAd|Show|OnAdRewarded <type> <amount>|not loaded: nothing shown",
+// "RewardBasedVideoAd <adUnitId> LoadAd|Show|OnAdRewarded|not loaded: nothing shown",
 // "MediationTestSuite.Show <appId>", "MediationTestSuite <appId> OnMediationTestSuiteDismissed".
 using System;
 using UnityEngine;
@@ -60,7 +60,6 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class CustomNativeEventArgs : EventArgs
@@ -69,8 +68,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class BannerView
@@ -168,11 +165,6 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd
     {
-        // An AdMob ad unit's reward is set on the AdMob server; every unit of the stand-in grants
-        // one "Reward".
-        private const string RewardType = "Reward";
-        private const double RewardAmount = 1;
-
         private static RewardBasedVideoAd instance;
 
         private string adUnitId;
@@ -219,9 +211,8 @@ namespace GoogleMobileAds.Api
             Debug.Log("RewardBasedVideoAd " + shown + " Show");
             Engine.Later(() =>
             {
-                var reward = new Reward { Type = RewardType, Amount = RewardAmount };
-                Debug.Log("RewardBasedVideoAd " + shown + " OnAdRewarded " + reward.Type + " " + reward.Amount);
-                OnAdRewarded?.Invoke(this, reward);
+                Debug.Log("RewardBasedVideoAd " + shown + " OnAdRewarded");
+                OnAdRewarded?.Invoke(this, new Reward());
             });
         }
     }

@@ -61,20 +61,14 @@ namespace OnePF
 
     public static class OpenIAB
     {
-        // Response codes of the failures: the buyer did not pay; billing was not set up.
+        // Response code of the failure: the buyer did not pay.
         private const int NotPaid = 1;
-        private const int NotSetUp = 3;
 
         private static bool paid;
-        private static bool billingReady;
 
         static OpenIAB()
         {
-            Engine.Resetting += () =>
-            {
-                paid = false;
-                billingReady = false;
-            };
+            Engine.Resetting += () => paid = false;
         }
 
         // Host side, not OpenIAB: only a test's own call may set purchases to paid; nothing else in
@@ -92,25 +86,16 @@ namespace OnePF
         public static void init(Options options)
         {
             Debug.Log("OpenIAB.init " + string.Join(",", options.prefferedStoreNames));
-            Engine.Later(() =>
-            {
-                billingReady = true;
-                OpenIABEventManager.RaiseBillingSupported();
-            });
+            Engine.Later(OpenIABEventManager.RaiseBillingSupported);
         }
 
         public static void purchaseProduct(string sku, string developerPayload = "")
         {
             Debug.Log("OpenIAB.purchaseProduct " + sku);
-            bool ready = billingReady;
             bool isPaid = paid;
             Engine.Later(() =>
             {
-                if (!ready)
-                {
-                    OpenIABEventManager.RaisePurchaseFailed(NotSetUp, "Billing is not set up: " + sku);
-                }
-                else if (isPaid)
+                if (isPaid)
                 {
                     OpenIABEventManager.RaisePurchaseSucceeded(new Purchase(sku));
                 }

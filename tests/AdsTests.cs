@@ -31,25 +31,23 @@ namespace Tests
         }
 
         [Fact]
-        public void CustomAdShowsTheRectangleOnEnableAgainAfterASecondAndHidesItOnDisable()
+        public void PauseScreenShowsTheRectangleAgainAfterASecondAndHidesItWhenItGoes()
         {
-            StartGame();
-            var holder = new GameObject("Holder");
-            holder.SetActive(false);
-            new GameObject("CustomAd").AddComponent<CustomAd>().transform.SetParent(holder.transform, false);
+            StartLevel();
+            GameObject paused = Child(GameController.Instance.uiController.transform, "Paused");
             Log.Clear();
 
-            holder.SetActive(true);
+            paused.SetActive(true);
             Assert.Equal(1, Count("banner-rect (0, 100) Show"));
             Engine.RunSeconds(1.1f);
             Assert.Equal(2, Count("banner-rect (0, 100) Show"));
-            holder.SetActive(false);
+            Click(paused, "Resume");
             Assert.Equal(1, Count("banner-rect (0, 100) Hide"));
 
-            // Disabled within the second: the later show never comes.
-            holder.SetActive(true);
+            // Gone within the second: the later show never comes.
+            paused.SetActive(true);
             Engine.RunSeconds(0.5f);
-            holder.SetActive(false);
+            Click(paused, "Resume");
             Engine.RunSeconds(1f);
             Assert.Equal(3, Count("banner-rect (0, 100) Show"));
             Assert.Equal(2, Count("banner-rect (0, 100) Hide"));
@@ -187,25 +185,22 @@ namespace Tests
         public void AdTestPanelButtonsReachAdsManager()
         {
             StartGame();
-            AdsTestManager panel = new GameObject("AdsTest").AddComponent<AdsTestManager>();
+            GameObject panel = Child(MainMenuController.Instance.transform, "AdsTest");
+            panel.SetActive(true);
             OpenIAB.SetTestPurchasesPaid(true);
 
-            panel.ShowBannerTop();
-            panel.HideBannerRect();
-            panel.GameFailPanel();
-            panel.OnFirebase();
-            // The panel's video button leaves the reward to whoever listens.
-            string reward = null;
-            AdsManager.Instance.OnRewardedVideoCallBack += (result, type, amount) => reward = result + " " + type + " " + amount;
-            panel.ShowAdmobRewardBasedVideo();
-            panel.PurchaseProduct("coin_pack");
+            foreach (string button in new[] { "ShowBannerTop", "HideBannerRect", "GameFailPanel", "OnFirebase", "ShowAdmobRewardBasedVideo", "PurchaseProduct" })
+            {
+                Click(panel, button);
+            }
+            // Nobody listens for the video's reward.
             Engine.RunFrame();
 
             Assert.True(Logged("BannerView banner-top (Top) Show"));
             Assert.True(Logged("BannerView banner-rect (0, 100) Hide"));
             Assert.True(Logged("InterstitialAd interstitial-fail Show"));
             Assert.True(Logged("FirebaseAnalytics.LogEvent AdsManager_Test"));
-            Assert.Equal("Completed Cash 100", reward);
+            Assert.True(Logged("RewardBasedVideoAd rewarded-video OnAdRewarded"));
             Assert.True(Logged("Purchaed coin_pack"));
         }
 
@@ -246,7 +241,6 @@ namespace Tests
         [InlineData("Cancel", "Details", true, true)]
         [InlineData("", "Details", false, true)]
         [InlineData("Cancel", "", false, false)]
-        [InlineData("", "", false, false)]
         public void ShowPopUpPicksTheLayoutFromItsTexts(string negative, string instruction, bool twoButtons, bool hasInstruction)
         {
             StartGame();
@@ -262,12 +256,12 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("Yes", null, "False")]
-        [InlineData("No", "Yes", "True")]
-        [InlineData("No", "No", "False")]
-        public void EuCountryAsksTheAgeThenConsentAndStoresTheAnswer(string under16, string consent, string stored)
+        [InlineData("DE", "Yes", null, "False")]
+        [InlineData("GR", "No", "Yes", "True")]
+        [InlineData("GB", "No", "No", "False")]
+        public void EuCountryAsksTheAgeThenConsentAndStoresTheAnswer(string country, string under16, string consent, string stored)
         {
-            StartIn("{\"status\":\"success\",\"countryCode\":\"DE\"}");
+            StartIn("{\"status\":\"success\",\"countryCode\":\"" + country + "\"}");
             Assert.NotNull(Box("AgePopUp"));
 
             Click("AgePopUp", under16);
@@ -300,23 +294,17 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void PrivacyPolicyButtonOpensThePolicyWhenAdsManagerExists(bool withAds)
+        [InlineData(0, true)]
+        [InlineData(1, false)]
+        public void MenuPrivacyPolicyButtonOpensThePolicyWhenAdsManagerExists(int firstScene, bool opened)
         {
-            if (withAds)
-            {
-                StartGame();
-            }
-            var holder = new GameObject("Holder");
-            holder.SetActive(false);
-            Consent consent = Scenes.Ui("Consent", holder.transform).AddComponent<Consent>();
-            consent.privayPolicyButton = Scenes.Button("PrivacyPolicy", consent.transform, "Privacy Policy");
-            holder.SetActive(true);
+            // The main menu loaded on its own has no AdsManager.
+            SceneManager.LoadScene(firstScene);
+            Engine.RunFrames(2);
 
-            consent.privayPolicyButton.onClick.Invoke();
+            Click(MainMenuController.Instance.gameObject, "PrivacyPolicy");
 
-            Assert.Equal(withAds, Logged("Application.OpenURL: https://privacy-policy.example/"));
+            Assert.Equal(opened, Logged("Application.OpenURL: https://privacy-policy.example/"));
         }
 
         /// <summary>

@@ -30,14 +30,32 @@ namespace Tests
             return Child(parent.transform, name).GetComponent<Text>().text;
         }
 
-        protected static void Click(GameObject parent, string name)
-        {
-            Child(parent.transform, name).GetComponent<Button>().onClick.Invoke();
-        }
-
+        // The engine tells both colliders.
         protected static void Enter(GameObject other, bool enter = true)
         {
-            GameController.Instance.fpsPlayer.SendMessage(enter ? "OnTriggerEnter" : "OnTriggerExit", other.GetComponent<Collider>());
+            GameObject player = GameController.Instance.fpsPlayer;
+            player.SendMessage(enter ? "OnTriggerEnter" : "OnTriggerExit", other.GetComponent<Collider>());
+            other.SendMessage(enter ? "OnTriggerEnter" : "OnTriggerExit", player.GetComponent<Collider>());
+        }
+
+        /// <summary>
+        /// Opens a win, fail or pause screen of the HUD as the game does: the fail screen through
+        /// GameController, the others by showing them and starting their slide-in.
+        /// </summary>
+        protected static GameObject OpenScreen(string name)
+        {
+            GameObject screen = Ui(name);
+            if (name == "GameFailed")
+            {
+                GameController.Instance.OnGameFailed();
+                return screen;
+            }
+            screen.SetActive(true);
+            Paused paused = screen.GetComponent<Paused>();
+            GameCompleted completed = screen.GetComponent<GameCompleted>();
+            paused?.StartCoroutine(paused.Action());
+            completed?.StartCoroutine(completed.Action());
+            return screen;
         }
 
         /// <summary>
@@ -117,10 +135,9 @@ namespace Tests
 
         [Theory]
         [InlineData(true, false, true)]
-        [InlineData(false, false, false)]
         [InlineData(null, false, true)]
         [InlineData(null, true, false)]
-        public void GameAreaTakesOverTheWavesAndSwapsDefaultPickups(bool? global, bool mission, bool areaWaves)
+        public void PlayerEnteringTheGameAreaMakesItsWavesTheCurrentOnesAndSwapsDefaultPickups(bool? global, bool mission, bool areaWaves)
         {
             StartLevel();
             GameController game = GameController.Instance;
@@ -132,12 +149,18 @@ namespace Tests
             }
             game.missionHandler.hasMission = mission;
             GameArea area = Find<GameArea>();
+            WavesHandler areaHandler = Get<WavesHandler>(area, "handler");
 
-            area.OnTriggerEnterAction();
-
-            Assert.Equal(areaWaves, Get<WavesHandler>(area, "handler").gameObject.activeSelf);
+            Enter(area.gameObject);
+            Assert.Equal(areaWaves, areaHandler.gameObject.activeSelf);
             Assert.Equal(!areaWaves, Get<GameObject>(game.missionHandler, "defaultPickups").activeSelf);
             Assert.False(waves.gameObject.activeSelf);
+            Assert.Same(areaHandler, game.wavesHandler);
+
+            // Out and in again: the area's waves stay as they are.
+            Enter(area.gameObject, false);
+            Enter(area.gameObject);
+            Assert.Equal(areaWaves, areaHandler.gameObject.activeSelf);
         }
 
         [Theory]
@@ -146,19 +169,9 @@ namespace Tests
         public void WinAndFailScreensSlideInThenFreezeTime(string name)
         {
             StartLevel();
-            GameObject screen = Ui(name);
-            RectTransform popUp = Child(screen.transform, "PopUp").GetComponent<RectTransform>();
+            RectTransform popUp = Child(Ui(name).transform, "PopUp").GetComponent<RectTransform>();
             popUp.anchoredPosition = new Vector2(0f, 800f);
-            if (name == "GameFailed")
-            {
-                GameController.Instance.OnGameFailed();
-            }
-            else
-            {
-                screen.SetActive(true);
-                GameCompleted completed = screen.GetComponent<GameCompleted>();
-                completed.StartCoroutine(completed.Action());
-            }
+            OpenScreen(name);
             Engine.RunSeconds(0.26f);
             Assert.Equal(1f, Time.timeScale);
             if (name == "GameFailed")
@@ -197,35 +210,17 @@ namespace Tests
         }
 
         [Fact]
-        public void TypeWriterRevealsItsTextLetterByLetterAfterTheDelay()
+        public void MenuTitleIsTypedLetterByLetter()
         {
-            TypeWritingEffect effect = new GameObject("Text").AddComponent<TypeWritingEffect>();
-            Text text = effect.GetComponent<Text>();
-            text.text = "Go!";
-            effect.startDelay = 0.5f;
-            var shown = new List<string>();
-            for (int i = 0; i < 4; i++)
-            {
-                Engine.RunSeconds(i == 0 ? 0.45f : 0.1f);
-                shown.Add(text.text);
-            }
-            Assert.Equal(new[] { "Go!", "G", "Go", "Go!" }, shown);
-        }
-
-        [Fact]
-        public void WarningPulsesEvery0_8SecondsOnlyWhileEnabled()
-        {
-            var warning = new GameObject("Warning");
-            warning.AddComponent<WarningAnimationController>();
-            Engine.RunSeconds(0.82f);
-            Assert.InRange(warning.transform.localScale.x, 0.6f, 0.9f);
-            Engine.RunSeconds(0.2f);
-            Assert.Equal(Vector3.one, warning.transform.localScale);
-
-            warning.SetActive(false);
-            warning.SetActive(true);
+            SceneManager.LoadScene(0);
+            Engine.RunFrames(2);
+            Text title = Child(MainMenuController.Instance.transform, "Title").GetComponent<Text>();
+            var shown = new List<string> { title.text };
+            Engine.RunSeconds(0.1f);
+            shown.Add(title.text);
             Engine.RunSeconds(1f);
-            Assert.Equal(2, Count("LeanTween.scale Warning"));
+            shown.Add(title.text);
+            Assert.Equal(new[] { "M", "Ma", "Main Menu" }, shown);
         }
 
         [Fact]

@@ -22,10 +22,13 @@ namespace Tests
         [Fact]
         public void PickUpButtonAddsThePickupToItsInventoryItem()
         {
+            // A daily-spin prize: stock, neither picked nor purchased.
+            Entry(InventoryType.Bomb).amount = 1f;
             StartLevel();
             Transform panel = Item(InventoryType.Health).transform.parent;
             Assert.Equal(5, panel.childCount);
             Assert.False(Item(InventoryType.Health).activeSelf);
+            Assert.True(Item(InventoryType.Bomb).activeSelf);
             PickUpItem pickUp = Find<PickUpItem>();
             Enter(pickUp.gameObject);
 
@@ -52,12 +55,11 @@ namespace Tests
             button.onClick.Invoke();
             Assert.Equal("10", Text(item, "Amount"));
             Assert.Same(item.transform, item.transform.parent.GetChild(4));
+            InventorySystem.Instance.DirectUse(InventoryType.Health, 5f);
+            Assert.Equal("05", Text(item, "Amount"));
             button.onClick.Invoke();
             Assert.Equal(0f, Entry(InventoryType.Health).amount);
             Assert.False(Child(item.transform, "Amount").activeSelf);
-
-            InventorySystem.Instance.DirectUse(InventoryType.Health, 5f);
-            Assert.Equal(0f, Entry(InventoryType.Health).amount);
 
             InventorySystem.Instance.OnInventoryItemPick(InventoryType.Health, 20f);
             Assert.Same(item.transform, item.transform.parent.GetChild(0));
@@ -101,6 +103,7 @@ namespace Tests
             if (title != null)
             {
                 Assert.Equal(title, Text(Popup, "Title"));
+                Assert.True(Child(Popup.transform, "Icon").activeSelf);
                 Assert.Equal("Watch Video", Text(Child(Popup.transform, "Yes"), "Text"));
                 Assert.Equal("Buy :50 $", Text(Child(Popup.transform, "No"), "Text"));
             }
@@ -123,7 +126,7 @@ namespace Tests
 
             Assert.Equal(amount, Entry(InventoryType.Health).amount);
             Assert.Equal(left, PlayerPrefs.GetInt("GameCash"));
-            Assert.Equal(store, Ui("StorePanel").activeSelf);
+            Assert.Equal(store, Ui("InAppStore").activeSelf);
             Assert.Equal(!store, Popup.activeSelf && Text(Popup, "Title") == "Congratulations !");
             Assert.Equal(amount.ToString("00"), Text(item, "Amount"));
         }

@@ -21,31 +21,30 @@ namespace Tests
         private static readonly float[] SpinGains = { 100, 1, 1, 20, 20, 20 };
 
         [Theory]
-        [InlineData(LoadAssets.accounts.Zennetor, "Zennetor")]
+        [InlineData(LoadAssets.accounts.GalleVio, "GalleVio")]
         [InlineData(LoadAssets.accounts.BelderixStudios, "Belderix")]
-        public void MoreGamesXmlGivesOneButtonPerGameThatOpensItsStoreLink(LoadAssets.accounts account, string name)
+        public void MoreGamesListGivesOneButtonPerGameThatOpensItsStoreLink(LoadAssets.accounts account, string name)
         {
-            string xml = "<MoreGames><FeaturedGame_Android>" + Game("featured") + "</FeaturedGame_Android><Android>"
-                + "<Game>" + Game("one") + "</Game><Game>" + Game("two") + "</Game></Android></MoreGames>";
-            LoadAssets more = MoreGames(account, new LoadAssets.MoreGame { Name = name, URL = "file://" + TempFile("games.xml", xml) });
+            LoadAssets more = OpenMoreGames(account, name);
             Transform panel = more.Panel.transform;
-            Engine.RunFrames(3);
 
+            Assert.Equal(2, panel.childCount);
             Assert.NotNull(Child(panel, "1").GetComponent<Image>().sprite);
-            Child(panel, "2").GetComponent<Button>().onClick.Invoke();
-            more.OnFeatureClick();
-            Assert.True(Logged("Application.OpenURL: store://two"));
-            Assert.True(Logged("Application.OpenURL: store://featured"));
-            Assert.False(Logged("Application.OpenURL: store://one"));
+            Assert.NotNull(more.Feature.sprite);
+            Click(panel.gameObject, "2");
+            Click(more.gameObject, "Feature");
+            string store = "Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.";
+            Assert.True(Logged(store + "second"));
+            Assert.True(Logged(store + "featured"));
+            Assert.False(Logged(store + "first"));
         }
 
         [Fact]
         public void MoreGamesWithoutALinkForTheAccountLogsTheErrorAndAddsNoButton()
         {
-            LoadAssets more = MoreGames(LoadAssets.accounts.GalleVio, new LoadAssets.MoreGame { Name = "PrireTia", URL = "file:///nowhere.xml" });
-            Engine.RunFrames(2);
-            Assert.True(Logged("ERROR: "));
+            LoadAssets more = OpenMoreGames(LoadAssets.accounts.GalleVio, "PrireTia");
 
+            Assert.True(Logged("ERROR: "));
             Assert.Equal(0, more.Panel.transform.childCount);
             Assert.Null(more.Feature.sprite);
         }
@@ -56,24 +55,25 @@ namespace Tests
         public void FreeCashCollectsThenCountsDownAcrossRestarts(FreeCashPanel.rewards type, string key, int balance)
         {
             StartLevel();
-            FreeCashPanel cash = FreeCash(type);
+            FreeCashPrefab().RewardType = type;
+            FreeCashPanel cash = OpenFreeCash();
             Assert.Equal("Collect!\n100 " + type, cash.FreeCashTimeTxt.text);
 
-            cash.CollectTimerReward();
+            Click(cash.gameObject, "Collect");
             Engine.RunSeconds(1f);
             Assert.Equal(balance, PlayerPrefs.GetInt(key));
             Assert.StartsWith("Collect In:\n00h 29m 5", cash.FreeCashTimeTxt.text);
             Assert.True(Child(cash.transform, "TimerRewardPanel_No_Timer").activeSelf);
 
             string started = PlayerPrefs.GetString("LastGameTime");
-            cash.ClosePanel("MainPanel");
+            Click(cash.gameObject, "Close");
             Engine.RunFrame();
             Assert.True(cash == null);
             Assert.NotEqual(started, PlayerPrefs.GetString("LastGameTime"));
             Assert.InRange(PlayerPrefs.GetFloat("RewardTimer"), 1798.5f, 1799.5f);
 
-            cash = FreeCash(type);
-            cash.CollectTimerReward();
+            cash = OpenFreeCash();
+            Click(cash.gameObject, "Collect");
             Assert.StartsWith("Collect In:\n00h 29m 5", cash.FreeCashTimeTxt.text);
             Assert.Equal(balance, PlayerPrefs.GetInt(key));
             Assert.True(Child(cash.transform, "TimerRewardPanel_timer_running").activeSelf);
@@ -88,18 +88,17 @@ namespace Tests
             StartLevel();
             PlayerPrefs.SetFloat("RewardTimer", timer);
             PlayerPrefs.SetString("LastGameTime", DateTime.Now.AddSeconds(-secondsAway).ToBinary().ToString());
-            FreeCashPanel cash = FreeCash(FreeCashPanel.rewards.Cash);
+            FreeCashPanel cash = OpenFreeCash();
             Engine.RunSeconds(run);
 
             Assert.Equal(text, cash.FreeCashTimeTxt.text);
         }
 
         [Fact]
-        public void TapjoyRewardsShowTapjoyContent()
+        public void OffersButtonShowsTapjoyContent()
         {
             StartLevel();
-            new GameObject("Tapjoy").AddComponent<Tapjoy.TapJoy_Controller>();
-            FreeCash(FreeCashPanel.rewards.Cash).TapJoyRewards();
+            Click(OpenFreeCash().gameObject, "Offers");
 
             Assert.Matches("^Tapjoy content: (Offerwall|Video|Interstitial)$", Assert.Single(Log, line => line.StartsWith("Tapjoy")));
         }
@@ -110,9 +109,9 @@ namespace Tests
         public void CompletedVideoCreditsTheVideoReward(FreeCashPanel.rewards type, string key, int balance)
         {
             StartLevel();
-            FreeCashPanel cash = FreeCash(type);
-            cash.videoReward = 250;
-            cash.VideoRewards();
+            FreeCashPrefab().RewardType = type;
+            FreeCashPrefab().videoReward = 250;
+            Click(OpenFreeCash().gameObject, "Video");
             Engine.RunFrames(2);
 
             Assert.True(Logged("RewardBasedVideoAd rewarded-video OnAdRewarded"));
@@ -123,14 +122,14 @@ namespace Tests
         public void EachWatchedVideoCreditsOnceAlsoAfterATapWithNoneLoaded()
         {
             StartLevel();
-            FreeCashPanel cash = FreeCash(FreeCashPanel.rewards.Cash);
-            cash.VideoRewards();
+            GameObject cash = OpenFreeCash().gameObject;
+            Click(cash, "Video");
             Engine.RunFrames(2);
-            cash.VideoRewards();
+            Click(cash, "Video");
             Engine.RunFrames(2);
             // Another screen checks for a video, which reloads the watched one.
             AdsManager.Instance.HasRewardedVideo();
-            cash.VideoRewards();
+            Click(cash, "Video");
             Engine.RunFrames(2);
 
             Assert.Equal(200 + 100 * Count("OnAdRewarded"), PlayerPrefs.GetInt("GameCash"));
@@ -144,7 +143,7 @@ namespace Tests
             Assert.True(spin.playBtn.interactable);
             float[] before = Holdings();
 
-            spin.ButtonPressed("Play");
+            Click(spin.gameObject, "Play");
             Engine.RunSeconds(2.9f);
             Assert.False(spin.rewardPanel.activeSelf || spin.buyspinBtn.interactable);
             Engine.RunSeconds(0.2f);
@@ -155,6 +154,8 @@ namespace Tests
             Assert.False(spin.playBtn.interactable);
             Assert.True(spin.buyspinBtn.interactable);
             Assert.True(Logged("FirebaseAnalytics.LogEvent Spin the Wheel :" + spin.rewardText.text));
+            Click(spin.rewardPanel, "OK");
+            Assert.False(spin.rewardPanel.activeSelf);
         }
 
         [Fact]
@@ -165,7 +166,7 @@ namespace Tests
             DailySpinUIController spin = Spin();
             float[] before = Holdings();
 
-            spin.ButtonPressed("Play");
+            Click(spin.gameObject, "Play");
             Engine.RunSeconds(3.1f);
 
             AssertSpinReward(before, spin);
@@ -195,7 +196,7 @@ namespace Tests
             PlayerPrefs.SetInt("GameCash", cash);
             DailySpinUIController spin = Spin();
 
-            spin.ButtonPressed("buySpin");
+            Click(spin.gameObject, "BuySpin");
             Assert.Equal(spins ? 0 : cash, PlayerPrefs.GetInt("GameCash"));
             Assert.Equal(!spins, Get<GameObject>(MainMenuController.Instance, "storePanel").activeSelf);
             float[] before = Holdings();
@@ -219,8 +220,7 @@ namespace Tests
             Assert.Equal("Big Cash Pack|3000|4.99  $", string.Join("|", new[] { "Title", "Reward", "Price" }.Select(n => Child(big, n).GetComponent<Text>().text)));
 
             OnePF.OpenIAB.SetTestPurchasesPaid(paid);
-            // The item button's Buy is the prefab's inspector wiring, which a clone does not carry here.
-            Child(store.transform, item).GetComponent<InAppItem>().Buy();
+            Click(Child(store.transform, item), "Buy");
             Engine.RunFrames(3);
 
             Assert.True(Logged("OpenIAB.purchaseProduct " + sku));
@@ -230,83 +230,60 @@ namespace Tests
         [Fact]
         public void APaidPurchaseAfterAnUnpaidOneCreditsOnce()
         {
-            InAppItem item = Child(OpenStore().transform, "Cash_0").GetComponent<InAppItem>();
-            item.Buy();
+            GameObject item = Child(OpenStore().transform, "Cash_0");
+            Click(item, "Buy");
             Engine.RunFrames(3);
             OnePF.OpenIAB.SetTestPurchasesPaid(true);
-            item.Buy();
+            Click(item, "Buy");
             Engine.RunFrames(3);
 
             Assert.Equal(700, PlayerPrefs.GetInt("GameCash"));
         }
 
         [Fact]
-        public void StoreExitHidesTheStoreAndBackReturnsToTheMenu()
+        public void MenuStoreGoesBackToTheMenuAndTheGameStoreExitsAndOpensAgain()
         {
-            InAppStore store = OpenStore();
-            Child(store.transform, "Exit").GetComponent<Button>().onClick.Invoke();
-            Assert.False(store.gameObject.activeSelf);
-
-            store.OnBackButtonClick();
+            Click(OpenStore().gameObject, "Back");
             Assert.False(Get<GameObject>(MainMenuController.Instance, "storePanel").activeSelf);
             Assert.True(Get<GameObject>(MainMenuController.Instance, "menuPanel").activeSelf);
+
+            AdsManager.Instance.LoadScene(2);
+            Engine.RunFrames(3);
+            GameController.Instance.uiController.ShowInAppStore();
+            InAppStore store = Find<InAppStore>();
+            Click(store.gameObject, "Exit");
+            Assert.False(store.gameObject.activeSelf);
+            GameController.Instance.uiController.ShowInAppStore();
+            Assert.True(store.gameObject.activeInHierarchy);
         }
 
-        private static string Game(string name)
+        private LoadAssets OpenMoreGames(LoadAssets.accounts account, string name)
         {
-            // A PNG signature and IHDR header of a 300x300 icon: what the texture reads.
-            byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 1, 44, 0, 0, 1, 44 };
-            string path = TempFile(name + ".png", "");
-            System.IO.File.WriteAllBytes(path, png);
-            return "<PlayStoreLink>store://" + name + "</PlayStoreLink><IconLink>file://" + path + "</IconLink>";
-        }
-
-        private static LoadAssets MoreGames(LoadAssets.accounts account, LoadAssets.MoreGame link)
-        {
-            var holder = new GameObject("MoreGames");
-            holder.SetActive(false);
-            LoadAssets more = holder.AddComponent<LoadAssets>();
+            StartGame();
+            LoadAssets more = Child(MainMenuController.Instance.transform, "MoreGames").GetComponent<LoadAssets>();
             more.Account = account;
-            more.LinksData = new[] { link };
-            more.Panel = Scenes.Ui("Panel", holder.transform).GetComponent<RectTransform>();
-            more.Cell = Scenes.Ui("Cell", holder.transform).GetComponent<RectTransform>();
-            more.Feature = Scenes.Ui("Feature", holder.transform).AddComponent<Image>();
-            more.ItemPrefeb = Scenes.Ui("Item", null, false);
-            more.ItemPrefeb.AddComponent<Image>();
-            more.ItemPrefeb.AddComponent<Button>();
-            holder.SetActive(true);
+            more.LinksData[0].Name = name;
+            Click(MainMenuController.Instance.gameObject, "MoreGamesButton");
+            Engine.RunFrames(3);
             return more;
         }
 
-        private static FreeCashPanel FreeCash(FreeCashPanel.rewards type)
+        private static FreeCashPanel FreeCashPrefab()
         {
-            var holder = new GameObject("FreeCash");
-            holder.SetActive(false);
-            FreeCashPanel cash = holder.AddComponent<FreeCashPanel>();
-            cash.RewardType = type;
-            cash.FreeCashTimeTxt = Scenes.Label("Time", holder.transform);
-            cash.Panels = new[] { "MainPanel", "TimerRewardPanel_No_Timer", "TimerRewardPanel_timer_running" }
-                .Select(name => Scenes.Ui(name, holder.transform, false))
-                .Select(go => new FreeCashPanel.PanelSystem { panel = go, TitleMsg = Scenes.Label("Title", go.transform) }).ToArray();
-            holder.SetActive(true);
+            return Child(GameController.Instance.uiController.transform, "FreeCashPanel").GetComponent<FreeCashPanel>();
+        }
+
+        private static FreeCashPanel OpenFreeCash()
+        {
+            Click(GameController.Instance.uiController.gameObject, "FreeCashButton");
             Engine.RunFrame();
-            return cash;
+            return Find<FreeCashPanel>();
         }
 
         private static DailySpinUIController Spin()
         {
-            new GameObject("DailySpinManager").AddComponent<DailySpinManager>();
-            var holder = new GameObject("DailySpin");
-            holder.SetActive(false);
-            DailySpinUIController spin = holder.AddComponent<DailySpinUIController>();
-            spin.refBonus = holder.AddComponent<DailyBonusController>();
-            Engine.SetField(spin.refBonus, "spinUIController", spin);
-            spin.playBtn = Scenes.Button("Play", holder.transform, "Play");
-            spin.buyspinBtn = Scenes.Button("BuySpin", holder.transform, "Buy Spin");
-            spin.rewardPanel = Scenes.Ui("Reward", holder.transform, false);
-            spin.rewardText = Scenes.Label("RewardText", spin.rewardPanel.transform);
-            holder.SetActive(true);
-            return spin;
+            Click(MainMenuController.Instance.gameObject, "DailySpinButton");
+            return Find<DailySpinUIController>();
         }
 
         // Cash, then the inventory amounts that rewards 2 to 6 raise.

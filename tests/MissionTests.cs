@@ -32,6 +32,7 @@ namespace Tests
             Assert.False(Popup.activeSelf);
             Engine.RunSeconds(0.2f);
             Assert.Equal("Mission :Bomb Plant Mission", Text(Popup, "Title"));
+            Assert.False(Child(Popup.transform, "Icon").activeSelf);
 
             Click(Popup, "Yes");
             Engine.RunSeconds(1f);
@@ -43,6 +44,23 @@ namespace Tests
             Assert.Equal("00 : 29", Text(hud, "timerText"));
             Assert.Equal("150  m", Text(hud, "distanceText"));
             Assert.False(GameController.Instance.wavesHandler.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void HudWarningPulsesEvery0_8SecondsWhileTheMissionRuns()
+        {
+            Offer(0f);
+            Accept();
+            GameObject warning = Child(Ui("MissionUIDetail").transform, "Warning");
+            Engine.RunSeconds(0.78f);
+            Assert.InRange(warning.transform.localScale.x, 0.6f, 0.99f);
+            Engine.RunSeconds(0.2f);
+            Assert.Equal(Vector3.one, warning.transform.localScale);
+
+            Click(Spot("PlantingMission", "bombPlantingSpot"), "PlantButton");
+            int pulses = Count("LeanTween.scale Warning");
+            Engine.RunSeconds(2f);
+            Assert.Equal(pulses, Count("LeanTween.scale Warning"));
         }
 
         [Theory]
@@ -57,24 +75,55 @@ namespace Tests
             Click(spot, button);
 
             Assert.Equal("Well Done !", Text(Popup, "Title"));
+            Assert.False(Child(Popup.transform, "Yes").activeSelf || Child(Popup.transform, "No").activeSelf);
             Assert.False(spot.activeSelf || Ui("MissionUIDetail").activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("Achievement_" + type));
             Assert.Equal(1, PlayerPrefs.GetInt("Statistic_" + type));
-            Engine.RunSeconds(100.1f);
+            Engine.RunSeconds(1.9f);
+            Assert.True(Popup.activeSelf);
+            Engine.RunSeconds(0.2f);
+            Assert.False(Popup.activeSelf);
+            Engine.RunSeconds(98f);
             Assert.Equal("Mission :" + next + " Mission", Text(Popup, "Title"));
             Assert.False(Ui("GameFailed").activeSelf);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PlantedBombThatRunsOutFailsTheGameUnlessDefused(bool defuse)
+        {
+            Offer(330f);
+            // Two bombs to defuse: the first defuse leaves the bomb in place.
+            MissionHandler.Instance.currentMission.isIncremented = true;
+            MissionHandler.Instance.currentMission.maxValue = 2;
+            Accept();
+            GameObject bomb = Spot("DefusingMission", "bombDefuseSpot");
+            if (defuse)
+            {
+                Enter(bomb);
+                Click(bomb, "DefuseButton");
+            }
+            Engine.RunSeconds(29.9f);
+            Assert.False(Ui("GameFailed").activeSelf);
+            Engine.RunSeconds(0.2f);
+            Assert.Equal(!defuse, Ui("GameFailed").activeSelf);
+        }
+
         [Fact]
-        public void PlantedBombThatRunsOutFailsTheGame()
+        public void ReplayDropsTheDialogHandlersOfTheLastGame()
         {
             Offer(330f);
             Accept();
-            Engine.RunSeconds(29f);
-            Assert.Equal("00:01", Text(Spot("DefusingMission", "bombDefuseSpot"), "BombTimer"));
+            Engine.RunSeconds(30.1f);
+            Click(Ui("GameFailed"), "Replay");
+            Engine.RunFrames(3);
+
+            Click(Ui("StartMessage"), "Start");
+            Engine.RunSeconds(100.1f);
+            Click(Popup, "No");
+            Engine.RunFrame();
             Assert.False(Ui("GameFailed").activeSelf);
-            Engine.RunSeconds(1f);
-            Assert.True(Ui("GameFailed").activeSelf);
         }
 
         [Theory]
@@ -131,6 +180,7 @@ namespace Tests
             Engine.RunSeconds(30f);
             Assert.Equal("Time Over", Text(Popup, "Title"));
             Assert.True(GameController.Instance.IsPaused);
+            Assert.True(Ui("Timer").activeSelf);
 
             if (answer != null)
             {
@@ -140,15 +190,17 @@ namespace Tests
             Assert.Equal(failed, Ui("GameFailed").activeSelf);
             Assert.Equal(failed, GameController.Instance.IsPaused);
             Assert.Equal(failed ? "00 : 00" : "01 : 59", Text(Ui("MissionUIDetail"), "timerText"));
+            // Only a choice of video or the timeout stops the question's timer.
+            Assert.Equal(answer == "No", Ui("Timer").activeSelf);
         }
 
         [Fact]
-        public void HostageRecoversWhileTriggeredThenRunsToItsExitAndHides()
+        public void HostageRecoversWhileTriggeredCompletesTheRescueThenRunsToItsExitAndHides()
         {
-            StartLevel();
+            Offer(380f);
+            MissionHandler.Instance.currentMission.missionTime = 100f;
+            Accept();
             GameObject hostage = Spot("rescueMission", "hostageRescues");
-            hostage.SetActive(true);
-            Engine.RunFrame();
             HostageRescue rescue = hostage.GetComponent<HostageRescue>();
             rescue.Rescue(true);
             Engine.RunSeconds(30f);
@@ -158,7 +210,9 @@ namespace Tests
 
             rescue.Rescue(true);
             Engine.RunSeconds(20.5f);
-            Assert.Equal("Rescue", Text(Popup, "Title"));
+            // The mission completes, and its own rescue of the hostages skips this rescued one.
+            Assert.Equal("Well Done !", Text(Popup, "Title"));
+            Assert.Equal(1, PlayerPrefs.GetInt("Achievement_RescueMission"));
             Assert.False(Child(hostage.transform, "Particles").activeSelf);
             Assert.True(hostage.GetComponent<Animator>().GetBool("IsRescue"));
             Engine.RunSeconds(10.5f);

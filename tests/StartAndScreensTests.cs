@@ -1,4 +1,3 @@
-using Belderix.GamePlay;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -6,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class StartAndScreensTests : GameTest
+    public class StartAndScreensTests : GameplayTest
     {
         [Fact]
         public void StartUpLoadsTheMainMenuThroughTheLoadingScreenAndKeepsAdsManager()
@@ -36,22 +35,12 @@ namespace Tests
         public void ScreenButtonsRestoreTimeAndChangeScene(string screenName, string button, string load)
         {
             StartLevel();
-            GameObject screen = Child(GameController.Instance.uiController.transform, screenName);
-            if (screenName == "GameFailed")
-            {
-                GameController.Instance.OnGameFailed();
-            }
-            else
-            {
-                screen.SetActive(true);
-                MonoBehaviour behaviour = screen.GetComponent<GameCompleted>() ?? (MonoBehaviour)screen.GetComponent<Paused>();
-                behaviour.StartCoroutine(screenName == "Paused" ? screen.GetComponent<Paused>().Action() : screen.GetComponent<GameCompleted>().Action());
-            }
+            GameObject screen = OpenScreen(screenName);
             Engine.RunSeconds(0.4f);
             Assert.Equal(0f, Time.timeScale);
             Log.Clear();
 
-            Child(screen.transform, button).GetComponent<Button>().onClick.Invoke();
+            Click(screen, button);
             Engine.RunFrames(2);
 
             Assert.Equal(1f, Time.timeScale);

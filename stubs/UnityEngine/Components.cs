@@ -16,11 +16,6 @@ namespace UnityEngine
         {
             return parameters.TryGetValue(name, out object v) && v is bool b && b;
         }
-
-        public float GetFloat(string name)
-        {
-            return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        }
     }
 
     public class Collider : Component
@@ -33,7 +28,6 @@ namespace UnityEngine.AI
     public enum NavMeshPathStatus
     {
         PathComplete,
-        PathPartial,
         PathInvalid
     }
 

@@ -52,7 +52,6 @@ namespace UnityEngine
     public class AsyncOperation : CustomYieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
 
         public override bool keepWaiting
         {

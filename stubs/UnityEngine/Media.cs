@@ -91,9 +91,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
@@ -102,7 +100,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create sprite (" + rect.x + ", " + rect.y + ", " + rect.width + ", " + rect.height + ") from a " + texture.width + "x" + texture.height + " texture.");
                 return null;
             }
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite { rect = rect };
         }
     }
 }

@@ -116,10 +116,6 @@ namespace UnityEngine
         internal bool keep;
         private bool active = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -224,19 +220,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
-        }
-
         // Calls the named method, whatever its access, on every component of this object.
         public void SendMessage(string methodName, object value)
         {
@@ -298,14 +281,6 @@ namespace UnityEngine
         public bool enabled
         {
             get { return m_Enabled; }
-            set
-            {
-                if (m_Enabled != value)
-                {
-                    m_Enabled = value;
-                    Engine.Refresh(gameObject);
-                }
-            }
         }
 
         internal override bool IsEnabled

@@ -81,7 +81,7 @@ namespace UnityEngine
         }
 
         // Objects inside the cloned hierarchy become their clones; serializable classes, arrays and
-        // lists are copied; an event starts with no listeners.
+        // lists are copied; an event keeps its inspector wiring, re-pointed, but no run-time listener.
         private static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
         {
             if (value == null)
@@ -97,9 +97,14 @@ namespace UnityEngine
             {
                 return value;
             }
-            if (value is UnityEventBase)
+            if (value is UnityEventBase unityEvent)
             {
-                return Activator.CreateInstance(t, true);
+                var copy = (UnityEventBase)Activator.CreateInstance(t, true);
+                foreach (var call in unityEvent.persistentCalls)
+                {
+                    copy.persistentCalls.Add(((Object)CopyValue(call.target, map, depth), call.method, call.arguments));
+                }
+                return copy;
             }
             if (value is Array array)
             {

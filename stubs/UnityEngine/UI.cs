@@ -2,6 +2,7 @@
 // Not Unity: nothing is drawn; the components keep what the scripts write to them.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -10,6 +11,9 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
+        // The inspector's wiring (Engine.Wire): a method of an object, with its argument. A clone of
+        // the object that holds the event calls the clone of that object.
+        internal readonly List<(Object target, MethodInfo method, object[] arguments)> persistentCalls = new List<(Object, MethodInfo, object[])>();
     }
 
     [Serializable]
@@ -22,13 +26,12 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
         public void Invoke()
         {
+            foreach (var call in persistentCalls.ToArray())
+            {
+                Engine.Call(call.target, call.method, call.arguments);
+            }
             foreach (UnityAction call in listeners.ToArray())
             {
                 call();

@@ -13,6 +13,14 @@ namespace Belderix.Area
 
         private bool isActive;
 
+        private void OnTriggerEnter(Collider other)
+        {
+            if (other.gameObject == GameController.Instance.fpsPlayer)
+            {
+                OnTriggerEnterAction();
+            }
+        }
+
         public void OnTriggerEnterAction()
         {
             if (handler)
@@ -36,6 +44,7 @@ namespace Belderix.Area
                     }
                 }
                 handler.gameObject.SetActive(isActive);
+                GameController.Instance.wavesHandler = handler;
                 if (GameController.Instance.missionHandler)
                 {
                     GameController.Instance.missionHandler.DefaultPickUps(!isActive);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using Belderix.Mission;
 using UnityEngine;
@@ -14,10 +13,6 @@ namespace Belderix.Bomb
     {
         [SerializeField]
         private Button defuseButton;
-
-        [Tooltip("Optional: shows the time left.")]
-        [SerializeField]
-        private Text timerText;
 
         private void Awake()
         {
@@ -40,16 +35,7 @@ namespace Belderix.Bomb
 
         private IEnumerator Countdown(float seconds)
         {
-            float end = Time.time + seconds;
-            while (Time.time < end)
-            {
-                if (timerText)
-                {
-                    TimeSpan left = TimeSpan.FromSeconds(Math.Ceiling(end - Time.time));
-                    timerText.text = left.Minutes.ToString("00") + ":" + left.Seconds.ToString("00");
-                }
-                yield return null;
-            }
+            yield return new WaitForSeconds(seconds);
             GameController.Instance.OnGameFailed();
         }
 

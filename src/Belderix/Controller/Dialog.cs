@@ -37,6 +37,9 @@ namespace Belderix.Controller
         private void Awake()
         {
             Instance = this;
+            // The handlers belong to this scene; those of the scene before are gone with it.
+            YesButton = null;
+            NoButton = null;
             yesButton.onClick.AddListener(() => { OnYesButtonClick(); });
             noButton.onClick.AddListener(() => { OnNoButtonClick(); });
         }

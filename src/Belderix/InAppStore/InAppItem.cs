@@ -70,8 +70,8 @@ namespace Belderix.InAppStore
                     AdsManager.Instance.ShowPopUp("InApp", myData.title, "Collect", "", "You Successfuly purchased  " + myData.reward + " " + myData.typeOfReward, null);
                 }
             }
-            // Runs for failures and other skus too, so each subscription is dropped after the
-            // first result it receives.
+            // Runs for other skus too, so each subscription is dropped after the first result it
+            // receives.
             AdsManager.Instance.OnItemPurchased -= BuyButtonCallBack;
         }
         public void SetValue()

@@ -1,6 +1,5 @@
 using Belderix.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Belderix.Inventory
 {
@@ -35,8 +34,8 @@ namespace Belderix.Inventory
         }
 
         /// <summary>
-        /// Links each entry to its button, so PickItem and UseItem refresh it; only picked or
-        /// purchased entries are shown.
+        /// Links each entry to its button, so PickItem and UseItem refresh it; only picked,
+        /// purchased or stocked entries are shown.
         /// </summary>
         private void Start()
         {
@@ -45,8 +44,7 @@ namespace Belderix.Inventory
                 InventoryItem item = Instantiate(itemPrefab, panel);
                 item.SetDetail(detail);
                 detail.inventoryItem = item;
-                item.GetComponent<Button>().onClick.AddListener(item.Use);
-                item.gameObject.SetActive(detail.picked || detail.purchased);
+                item.gameObject.SetActive(detail.picked || detail.purchased || detail.amount > 0);
             }
         }
 

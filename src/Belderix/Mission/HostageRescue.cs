@@ -114,6 +114,7 @@ namespace Belderix.Mission
                 {
                     Invoke("DeActive", 100f);
                 }
+                MissionHandler.Instance.UpdateMission(MissionType.HostageRescue);
             }
 
             if (isRescue || !isTrigger)

@@ -480,8 +480,7 @@ namespace Belderix.Mission
 
             public override void UpadteMission()
             {
-                // Unlike the others, this checks completion after base runs, so hostages are freed
-                // on the completing update.
+                // Checks completion after base runs, so hostages are freed on the completing update.
                 base.UpadteMission();
                 if (isMissionCompleted)
                 {
