@@ -250,7 +250,7 @@ namespace Example
         /// <summary>
         /// The in-app store with its item prefab, a group per reward type and three products.
         /// </summary>
-        public static InAppStore Store(Transform parent, bool active)
+        private static InAppStore Store(Transform parent, bool active)
         {
             InAppStore store = Ui("InAppStore", parent, active).AddComponent<InAppStore>();
             InAppItem itemPrefab = Ui("InAppItem", store.transform, false).AddComponent<InAppItem>();
@@ -330,11 +330,8 @@ namespace Example
             FreeCashPanel cash = Ui("FreeCashPanel", Ui("Prefabs", canvas, false).transform).AddComponent<FreeCashPanel>();
             cash.FreeCashTimeTxt = Label("Time", cash.transform);
             cash.Panels = new[] { "MainPanel", "TimerRewardPanel_No_Timer", "TimerRewardPanel_timer_running", "TapjoyPanel", "VideoCashPanel" }
-                .Select(name => new FreeCashPanel.PanelSystem { panel = Ui(name, cash.transform, false) }).ToArray();
-            foreach (FreeCashPanel.PanelSystem panel in cash.Panels)
-            {
-                panel.TitleMsg = Label("Title", panel.panel.transform);
-            }
+                .Select(name => Ui(name, cash.transform, false))
+                .Select(panel => new FreeCashPanel.PanelSystem { panel = panel, TitleMsg = Label("Title", panel.transform) }).ToArray();
             Transform main = cash.Panels[0].panel.transform;
             Engine.Wire(Button("Collect", main, "Collect").onClick, cash, "CollectTimerReward");
             Engine.Wire(Button("Video", main, "Watch Video").onClick, cash, "VideoRewards");

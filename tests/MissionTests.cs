@@ -110,8 +110,10 @@ namespace Tests
             Assert.Equal(!defuse, Ui("GameFailed").activeSelf);
         }
 
-        [Fact]
-        public void ReplayDropsTheDialogHandlersOfTheLastGame()
+        [Theory]
+        [InlineData("Yes")]
+        [InlineData("No")]
+        public void ReplayDropsTheDialogHandlersOfTheLastGame(string answer)
         {
             Offer(330f);
             Accept();
@@ -121,9 +123,10 @@ namespace Tests
 
             Click(Ui("StartMessage"), "Start");
             Engine.RunSeconds(100.1f);
-            Click(Popup, "No");
+            // The last game's time-over question would fail the game or show a video.
+            Click(Popup, answer);
             Engine.RunFrame();
-            Assert.False(Ui("GameFailed").activeSelf);
+            Assert.False(Ui("GameFailed").activeSelf || Logged("RewardBasedVideoAd rewarded-video Show"));
         }
 
         [Theory]
