@@ -194,6 +194,7 @@ namespace Example
             Engine.SetField(menu, "coinsText", Label("Coins", menuPanel.transform));
             Label("Title", menuPanel.transform, "Main Menu").gameObject.AddComponent<TypeWritingEffect>();
             Button("Store", menuPanel.transform, "Store").onClick.AddListener(menu.OnStoreButtonClick);
+            Button("Play", menuPanel.transform, "Play").onClick.AddListener(() => AdsManager.Instance.LoadScene(2));
 
             GameObject storePanel = Ui("StorePanel", canvas.transform, false);
             Engine.SetField(menu, "storePanel", storePanel);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Belderix.Generic;
 using Belderix.InAppStore;
-using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -247,7 +246,7 @@ namespace Tests
             Assert.False(Get<GameObject>(MainMenuController.Instance, "storePanel").activeSelf);
             Assert.True(Get<GameObject>(MainMenuController.Instance, "menuPanel").activeSelf);
 
-            AdsManager.Instance.LoadScene(2);
+            Click(MainMenuController.Instance.gameObject, "Play");
             Engine.RunFrames(3);
             GameController.Instance.uiController.ShowInAppStore();
             InAppStore store = Find<InAppStore>();
@@ -257,7 +256,7 @@ namespace Tests
             Assert.True(store.gameObject.activeInHierarchy);
         }
 
-        private LoadAssets OpenMoreGames(LoadAssets.accounts account, string name)
+        private static LoadAssets OpenMoreGames(LoadAssets.accounts account, string name)
         {
             StartGame();
             LoadAssets more = Child(MainMenuController.Instance.transform, "MoreGames").GetComponent<LoadAssets>();
