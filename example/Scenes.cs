@@ -241,7 +241,7 @@ namespace Example
             Engine.Wire(spin.playBtn.onClick, spin, "ButtonPressed", "Play");
             spin.buyspinBtn = Button("BuySpin", panel.transform, "Buy Spin");
             Engine.Wire(spin.buyspinBtn.onClick, spin, "ButtonPressed", "buySpin");
-            Engine.Wire(Button("Exit", panel.transform, "Exit").onClick, spin, "ButtonPressed", "Exit");
+            Engine.Wire(Button("Exit", panel.transform, "Exit").onClick, panel, "SetActive", false);
             spin.rewardPanel = Ui("RewardPanel", panel.transform, false);
             spin.rewardText = Label("RewardText", spin.rewardPanel.transform);
             Engine.Wire(Button("OK", spin.rewardPanel.transform, "OK").onClick, spin, "rewardOK");
@@ -373,16 +373,17 @@ namespace Example
             Engine.SetField(rescue, "particleObj", particles);
             Engine.SetField(rescue, "hasTarget", true);
             Engine.SetField(rescue, "targetPoint", WorldObject("HostageExit", 0, new Vector3(270f, 0f, 0f), true).transform);
-            AddMission(handler, "rescueMission", "hostageRescues", hostage);
+            Engine.SetField(AddMission(handler, "rescueMission", "hostageRescues", hostage), "missionTime", 90f);
         }
 
-        // Adds a mission of the list's own kind, as the inspector would.
-        private static void AddMission(MissionHandler handler, string listField, string objectsField, GameObject target)
+        // Adds a mission of the list's own kind, as the inspector would, and returns it for its settings.
+        private static object AddMission(MissionHandler handler, string listField, string objectsField, GameObject target)
         {
             var list = (IList)typeof(MissionHandler).GetField(listField, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
             object mission = Activator.CreateInstance(list.GetType().GetGenericArguments()[0], true);
             Engine.SetField(mission, objectsField, new List<GameObject> { target });
             list.Add(mission);
+            return mission;
         }
 
         private static void Screens(Transform canvas, GameController game)
@@ -401,6 +402,8 @@ namespace Example
             Engine.SetField(paused, "sensitivitySlider", Ui("Sensitivity", paused.transform).AddComponent<Slider>());
             Engine.SetField(paused, "soundImage", Picture("Sound", paused.transform));
             Ui("RectangleAd", paused.transform).AddComponent<CustomAd>();
+            Engine.SetField(game, "gamePaused", paused);
+            Engine.Wire(Button("Pause", canvas, "Pause").onClick, game, "OnGamePaused");
 
             GameCompleted completed = Ui("GameCompleted", canvas, false).AddComponent<GameCompleted>();
             Engine.SetField(completed, "popUp", Ui("PopUp", completed.transform).GetComponent<RectTransform>());

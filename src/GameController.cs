@@ -25,6 +25,9 @@ public class GameController : MonoBehaviour
     [SerializeField]
     private GameFailed gameFailed;
 
+    [SerializeField]
+    private Paused gamePaused;
+
     /// <summary>
     /// Set while the game waits on the player, e.g. during the mission's time-over question.
     /// </summary>
@@ -40,6 +43,12 @@ public class GameController : MonoBehaviour
         // The screen runs its own slide-in, so it is started on the screen once it is active.
         gameFailed.gameObject.SetActive(true);
         gameFailed.StartCoroutine(gameFailed.Action());
+    }
+
+    public void OnGamePaused()
+    {
+        gamePaused.gameObject.SetActive(true);
+        gamePaused.StartCoroutine(gamePaused.Action());
     }
 
     public void UpdateCash(int amount)

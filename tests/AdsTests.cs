@@ -31,26 +31,22 @@ namespace Tests
         }
 
         [Fact]
-        public void PauseScreenShowsTheRectangleAgainAfterASecondAndHidesItWhenItGoes()
+        public void PauseScreenShowsTheRectangleAndHidesItWhenItGoes()
         {
             StartLevel();
-            GameObject paused = Child(GameController.Instance.uiController.transform, "Paused");
             Log.Clear();
 
-            paused.SetActive(true);
+            Click(GameController.Instance.uiController.gameObject, "Pause");
             Assert.Equal(1, Count("banner-rect (0, 100) Show"));
+            // The pause freezes time at 0.3 s, so the request a second later waits.
             Engine.RunSeconds(1.1f);
-            Assert.Equal(2, Count("banner-rect (0, 100) Show"));
-            Click(paused, "Resume");
+            Assert.Equal(1, Count("banner-rect (0, 100) Show"));
+            Click(Child(GameController.Instance.uiController.transform, "Paused"), "Resume");
             Assert.Equal(1, Count("banner-rect (0, 100) Hide"));
 
-            // Gone within the second: the later show never comes.
-            paused.SetActive(true);
-            Engine.RunSeconds(0.5f);
-            Click(paused, "Resume");
+            // Gone: the waiting request never comes.
             Engine.RunSeconds(1f);
-            Assert.Equal(3, Count("banner-rect (0, 100) Show"));
-            Assert.Equal(2, Count("banner-rect (0, 100) Hide"));
+            Assert.Equal(1, Count("banner-rect (0, 100) Show"));
         }
 
         [Theory]

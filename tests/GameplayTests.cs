@@ -40,7 +40,8 @@ namespace Tests
 
         /// <summary>
         /// Opens a win, fail or pause screen of the HUD as the game does: the fail screen through
-        /// GameController, the others by showing them and starting their slide-in.
+        /// GameController, the pause screen from the HUD's Pause button, the win screen by showing
+        /// it and starting its slide-in.
         /// </summary>
         protected static GameObject OpenScreen(string name)
         {
@@ -48,13 +49,17 @@ namespace Tests
             if (name == "GameFailed")
             {
                 GameController.Instance.OnGameFailed();
-                return screen;
             }
-            screen.SetActive(true);
-            Paused paused = screen.GetComponent<Paused>();
-            GameCompleted completed = screen.GetComponent<GameCompleted>();
-            paused?.StartCoroutine(paused.Action());
-            completed?.StartCoroutine(completed.Action());
+            else if (name == "Paused")
+            {
+                Click(Canvas.gameObject, "Pause");
+            }
+            else
+            {
+                screen.SetActive(true);
+                GameCompleted completed = screen.GetComponent<GameCompleted>();
+                completed.StartCoroutine(completed.Action());
+            }
             return screen;
         }
 
@@ -190,10 +195,9 @@ namespace Tests
         public void PauseStoresSensitivityAndItsSoundTogglePlaysOrSilences()
         {
             StartLevel();
-            GameObject screen = Ui("Paused");
-            Paused paused = screen.GetComponent<Paused>();
             AudioListener.pause = true;
-            screen.SetActive(true);
+            GameObject screen = OpenScreen("Paused");
+            Paused paused = screen.GetComponent<Paused>();
             Engine.RunFrame();
             Assert.False(AudioListener.pause);
 

@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FreeSpinGivesARewardAfterTheSpinAndStoresTheNextDay()
+        public void FreeSpinGivesARewardAfterTheSpinStoresTheNextDayAndExitCloses()
         {
             StartGame();
             DailySpinUIController spin = Spin();
@@ -155,6 +155,12 @@ namespace Tests
             Assert.True(Logged("FirebaseAnalytics.LogEvent Spin the Wheel :" + spin.rewardText.text));
             Click(spin.rewardPanel, "OK");
             Assert.False(spin.rewardPanel.activeSelf);
+
+            int cash = PlayerPrefs.GetInt("GameCash");
+            Click(spin.gameObject, "Exit");
+            Assert.False(spin.gameObject.activeSelf);
+            Assert.Equal(cash, PlayerPrefs.GetInt("GameCash"));
+            Assert.Same(spin, Spin());
         }
 
         [Fact]

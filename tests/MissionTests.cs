@@ -198,20 +198,18 @@ namespace Tests
         }
 
         [Fact]
-        public void HostageRecoversWhileTriggeredCompletesTheRescueThenRunsToItsExitAndHides()
+        public void HostageRecoversWhileThePlayerStaysCompletesTheRescueThenRunsToItsExitAndHides()
         {
             Offer(380f);
-            MissionHandler.Instance.currentMission.missionTime = 100f;
             Accept();
             GameObject hostage = Spot("rescueMission", "hostageRescues");
-            HostageRescue rescue = hostage.GetComponent<HostageRescue>();
-            rescue.Rescue(true);
+            Enter(hostage);
             Engine.RunSeconds(30f);
-            rescue.Rescue(false);
+            Enter(hostage, false);
             Engine.RunSeconds(30f);
-            Assert.False(Popup.activeSelf);
+            Assert.False(PlayerPrefs.HasKey("Achievement_RescueMission"));
 
-            rescue.Rescue(true);
+            Enter(hostage);
             Engine.RunSeconds(20.5f);
             // The mission completes, and its own rescue of the hostages skips this rescued one.
             Assert.Equal("Well Done !", Text(Popup, "Title"));

@@ -54,6 +54,22 @@ namespace Belderix.Mission
             particleObj.SetActive(!isRescue);
         }
 
+        private void OnTriggerEnter(Collider other)
+        {
+            if (other.gameObject == GameController.Instance.fpsPlayer)
+            {
+                Rescue(true);
+            }
+        }
+
+        private void OnTriggerExit(Collider other)
+        {
+            if (other.gameObject == GameController.Instance.fpsPlayer)
+            {
+                Rescue(false);
+            }
+        }
+
         /// <summary>
         /// Starts recovery only while triggered and not yet rescued.
         /// </summary>
