@@ -241,7 +241,7 @@ namespace Example
             Engine.Wire(spin.playBtn.onClick, spin, "ButtonPressed", "Play");
             spin.buyspinBtn = Button("BuySpin", panel.transform, "Buy Spin");
             Engine.Wire(spin.buyspinBtn.onClick, spin, "ButtonPressed", "buySpin");
-            Engine.Wire(Button("Exit", panel.transform, "Exit").onClick, panel, "SetActive", false);
+            Engine.Wire(Button("Exit", panel.transform, "Exit").onClick, spin, "ButtonPressed", "Exit");
             spin.rewardPanel = Ui("RewardPanel", panel.transform, false);
             spin.rewardText = Label("RewardText", spin.rewardPanel.transform);
             Engine.Wire(Button("OK", spin.rewardPanel.transform, "OK").onClick, spin, "rewardOK");

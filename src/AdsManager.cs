@@ -595,9 +595,9 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
         if (!rewardBasedVideo.IsLoaded())
         {
-            // Triggers a reload whenever no video is ready. The return value reflects only what is
-            // loaded at this moment.
-            rewardBasedVideo.LoadAd(rewardedRequest, admobRewardBasedVideoAdId);
+            // Triggers a reload, of the test unit in test mode, whenever no video is ready. The
+            // return value reflects only what is loaded at this moment.
+            RequestRewardedVideo();
         }
         return rewardBasedVideo.IsLoaded();
     }
@@ -614,7 +614,9 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
             // the caller asked for.
             _rewardType = rewardType;
             _rewardValue = rewardAmount;
-            // The handler is added on each show and removed when a reward arrives.
+            // The handler is added once per show and removed when a reward arrives; one left by a
+            // video closed early is removed first.
+            rewardBasedVideo.OnAdRewarded -= RewardBasedVideo_OnAdRewarded;
             rewardBasedVideo.OnAdRewarded += RewardBasedVideo_OnAdRewarded;
             rewardBasedVideo.Show();
         }

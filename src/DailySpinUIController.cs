@@ -53,7 +53,7 @@ public class DailySpinUIController : MonoBehaviour
                 break;
 
             case "Exit":
-                checkAndSpin();
+                gameObject.SetActive(false);
                 break;
         }
     }

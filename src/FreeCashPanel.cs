@@ -285,6 +285,7 @@ public class FreeCashPanel : MonoBehaviour
 		{
 			return;
 		}
+		AdsManager.Instance.OnRewardedVideoCallBack -= VideoRewardCallBack;
 		AdsManager.Instance.OnRewardedVideoCallBack += VideoRewardCallBack;
 		AdsManager.Instance.ShowRewardedVideo(RewardType == rewards.Gold ? global::RewardType.Gold : global::RewardType.Cash, videoReward);
 	}
@@ -320,10 +321,10 @@ public class FreeCashPanel : MonoBehaviour
 				GameController game = FindObjectOfType<GameController>();
 				game.UpdateGold(TimerReward);
 			}
-			// Restarts at the full interval. The timestamp that goes with it is written only when
-			// the main panel closes.
+			// Restarts at the full interval, saved with the timestamp that goes with it.
 			canCollectReward = false;    
 			PlayerPrefs.SetFloat("RewardTimer" , TimeInSecondsToRewardAfter);
+			PlayerPrefs.SetString("LastGameTime" , DateTime.Now.ToBinary().ToString());
 			rewardTime = PlayerPrefs.GetFloat("RewardTimer");
 			OpenPanel("TimerRewardPanel_No_Timer");
 		}

@@ -70,10 +70,6 @@ public class LoadAssets : MonoBehaviour
 
     IEnumerator Start()
     {
-		// This runs before the XML loads, so it widens the panel by whatever URL array is
-		// serialized at that point.
-		ChangetoFit ();
-
 		switch (Account) {
 		case accounts.Dalnenex:
 			www = new WWW(findSpecialLink("Dalnenex"));
@@ -138,6 +134,9 @@ public class LoadAssets : MonoBehaviour
 
 			ProcessGames(Games);
 
+			// Runs once URL holds the loaded games, so the panel is fitted to them.
+			ChangetoFit ();
+
 
 			StartCoroutine ("GetFeature" , 0);
 
@@ -186,8 +185,8 @@ public class LoadAssets : MonoBehaviour
     {
 		foreach (XmlNode node in nodes)
         {
-              PlayerPrefs.SetString("PlayStoreLink" + counter,node.SelectSingleNode("PlayStoreLink").InnerText);
-              PlayerPrefs.SetString("IconLink" + counter, node.SelectSingleNode("IconLink").InnerText);
+              PlayerPrefs.SetString("PlayStoreLink" + counter2,node.SelectSingleNode("PlayStoreLink").InnerText);
+              PlayerPrefs.SetString("IconLink" + counter2, node.SelectSingleNode("IconLink").InnerText);
 
 			if(counter < URL.Length){
 				URL[counter2] = node.SelectSingleNode("IconLink").InnerText;
@@ -248,13 +247,14 @@ public class LoadAssets : MonoBehaviour
 
 		yield return www;
 
-	
+		// A failed download keeps the item's own image.
+		if (www.error != null)
+			yield break;
 		www.LoadImageIntoTexture (texture);
 		Tex [Index] = texture;
 
-		// The rect is fixed at 300x300, so icon images must be at least that size for
-		// Sprite.Create to accept it.
-		IconImages [Index].sprite = Sprite.Create (Tex [Index], new Rect (0, 0, 300, 300), new Vector2 (0, 0));
+		// The rect is the whole texture, so icons of any size show whole.
+		IconImages [Index].sprite = Sprite.Create (Tex [Index], new Rect (0, 0, texture.width, texture.height), new Vector2 (0, 0));
 
 		Debug.Log ("Counter =" + Index);
 
@@ -267,10 +267,12 @@ public class LoadAssets : MonoBehaviour
 		var www = new WWW(url);
 		
 		yield return www;
+		if (www.error != null)
+			yield break;
 		www.LoadImageIntoTexture(texture2);
 		
 		FeatureTex = texture2;
-		Feature.sprite = Sprite.Create(FeatureTex , new Rect(0 ,0, 300 , 300) , new Vector2(0 , 0));
+		Feature.sprite = Sprite.Create(FeatureTex , new Rect(0 ,0, texture2.width , texture2.height) , new Vector2(0 , 0));
 		
 	}
 

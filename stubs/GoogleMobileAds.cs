@@ -1,7 +1,8 @@
 // Stand-in for the Google Mobile Ads SDK (AdMob) and its Mediation Test Suite: not the SDK; it loads
 // and shows nothing, it logs what it is asked and raises its events. Every load succeeds at once; a
 // banner is visible only between its Show and Hide; a shown interstitial closes on the next frame;
-// a shown rewarded video is watched to the end and rewards on the next frame.
+// a shown rewarded video is watched to the end and rewards on the next frame, unless a test's own
+// call sets no fill or an early close.
 // Log lines: "MobileAds.Initialize <appId>", "BannerView <adUnitId> (<position>) LoadAd <size>|Show|Hide",
 // "InterstitialAd <adUnitId> LoadAd|Show|OnAdClosed|not loaded: nothing shown",
 // "RewardBasedVideoAd <adUnitId> LoadAd|Show|OnAdRewarded|not loaded: nothing shown",
@@ -167,6 +168,9 @@ namespace GoogleMobileAds.Api
     {
         private static RewardBasedVideoAd instance;
 
+        private static bool noFill;
+        private static bool closedEarly;
+
         private string adUnitId;
         private bool loaded;
 
@@ -174,7 +178,24 @@ namespace GoogleMobileAds.Api
 
         static RewardBasedVideoAd()
         {
-            Engine.Resetting += () => instance = null;
+            Engine.Resetting += () =>
+            {
+                instance = null;
+                noFill = false;
+                closedEarly = false;
+            };
+        }
+
+        // Only a test's own call sets these: no video loads, or the viewer closes each video
+        // before its end, so no reward comes.
+        public static void SetTestNoFill(bool value)
+        {
+            noFill = value;
+        }
+
+        public static void SetTestClosedEarly(bool value)
+        {
+            closedEarly = value;
         }
 
         private RewardBasedVideoAd()
@@ -190,7 +211,7 @@ namespace GoogleMobileAds.Api
         {
             this.adUnitId = adUnitId;
             Debug.Log("RewardBasedVideoAd " + adUnitId + " LoadAd");
-            loaded = true;
+            loaded = !noFill;
         }
 
         public bool IsLoaded()
@@ -198,7 +219,8 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
-        // The viewer watches the video to the end; the reward comes after this call returns.
+        // Unless closed early, the viewer watches the video to the end; the reward comes after this
+        // call returns.
         public void Show()
         {
             string shown = adUnitId;
@@ -209,6 +231,10 @@ namespace GoogleMobileAds.Api
             }
             loaded = false;
             Debug.Log("RewardBasedVideoAd " + shown + " Show");
+            if (closedEarly)
+            {
+                return;
+            }
             Engine.Later(() =>
             {
                 Debug.Log("RewardBasedVideoAd " + shown + " OnAdRewarded");

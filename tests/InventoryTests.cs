@@ -1,6 +1,7 @@
 using Belderix.Generic;
 using Belderix.Inventory;
 using Example;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -110,16 +111,26 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("Yes", 200, 200, 20f, false)]
-        [InlineData("No", 200, 150, 20f, false)]
-        [InlineData("No", 10, 10, 0f, true)]
-        public void VideoOrCashRefillsTheEmptyItemOrTheStoreOpens(string answer, int cash, int left, float amount, bool store)
+        [InlineData("Yes", 200, 200, 20f, false, false)]
+        [InlineData("Yes", 200, 200, 20f, false, true)]
+        [InlineData("No", 200, 150, 20f, false, false)]
+        [InlineData("No", 10, 10, 0f, true, false)]
+        public void VideoOrCashRefillsTheEmptyItemOrTheStoreOpens(string answer, int cash, int left, float amount, bool store, bool closedEarly)
         {
             StartLevel();
             PlayerPrefs.SetInt("GameCash", cash);
             InventorySystem.Instance.OnInventoryItemPick(InventoryType.Health, 0f);
             GameObject item = Item(InventoryType.Health);
             item.GetComponent<Button>().onClick.Invoke();
+            if (closedEarly)
+            {
+                // The first video is closed before its end; the player asks again.
+                RewardBasedVideoAd.SetTestClosedEarly(true);
+                Click(Popup, answer);
+                Engine.RunFrames(2);
+                RewardBasedVideoAd.SetTestClosedEarly(false);
+                item.GetComponent<Button>().onClick.Invoke();
+            }
 
             Click(Popup, answer);
             Engine.RunFrames(2);
@@ -129,6 +140,28 @@ namespace Tests
             Assert.Equal(store, Ui("InAppStore").activeSelf);
             Assert.Equal(!store, Popup.activeSelf && Text(Popup, "Title") == "Congratulations !");
             Assert.Equal(amount.ToString("00"), Text(item, "Amount"));
+        }
+
+        [Fact]
+        public void OkOnTheNoVideoNoticeBuysNothingAndABuyShowsTheStockHeld()
+        {
+            RewardBasedVideoAd.SetTestNoFill(true);
+            StartLevel();
+            PlayerPrefs.SetInt("GameCash", 200);
+            InventorySystem.Instance.OnInventoryItemPick(InventoryType.Health, 0f);
+            Button button = Item(InventoryType.Health).GetComponent<Button>();
+            button.onClick.Invoke();
+            Click(Popup, "Yes");
+            Assert.Equal("Video Not Available !", Text(Popup, "Title"));
+            Click(Popup, "No");
+            Assert.Equal(200, PlayerPrefs.GetInt("GameCash"));
+
+            button.onClick.Invoke();
+            // A pickup while the offer is open.
+            InventorySystem.Instance.OnInventoryItemPick(InventoryType.Health, 20f);
+            Click(Popup, "No");
+            Assert.Equal(150, PlayerPrefs.GetInt("GameCash"));
+            Assert.Equal("40", Text(button.gameObject, "Amount"));
         }
     }
 }

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Belderix.Generic;
 using Belderix.InAppStore;
+using GoogleMobileAds.Api;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -28,6 +30,8 @@ namespace Tests
             Transform panel = more.Panel.transform;
 
             Assert.Equal(2, panel.childCount);
+            // Fitted to the two games: 40 units a side for each.
+            Assert.Equal(new Vector2(-80f, 80f), new Vector2(more.Panel.offsetMin.x, more.Panel.offsetMax.x));
             Assert.NotNull(Child(panel, "1").GetComponent<Image>().sprite);
             Assert.NotNull(more.Feature.sprite);
             Click(panel.gameObject, "2");
@@ -46,6 +50,28 @@ namespace Tests
             Assert.True(Logged("ERROR: "));
             Assert.Equal(0, more.Panel.transform.childCount);
             Assert.Null(more.Feature.sprite);
+        }
+
+        [Fact]
+        public void IconsOfAnySizeShowWholeAndAFailedDownloadKeepsTheBlankIcon()
+        {
+            byte[] png = new byte[24];
+            png[1] = (byte)'P';
+            png[2] = (byte)'N';
+            png[3] = (byte)'G';
+            png[19] = 100;
+            png[23] = 60;
+            string icon = TempFile("small.png", "");
+            System.IO.File.WriteAllBytes(icon, png);
+            string game = "<Game><PlayStoreLink>store</PlayStoreLink><IconLink>{0}</IconLink></Game>";
+            string xml = "<MoreGames><FeaturedGame_Android><PlayStoreLink>store</PlayStoreLink><IconLink>file://" + icon
+                + "</IconLink></FeaturedGame_Android><Android>" + string.Format(game, "file://" + icon + ".missing")
+                + string.Format(game, "file://" + icon) + "</Android></MoreGames>";
+            LoadAssets more = OpenMoreGames(LoadAssets.accounts.GalleVio, "GalleVio", "file://" + TempFile("games.xml", xml));
+
+            Assert.Null(Child(more.Panel.transform, "1").GetComponent<Image>().sprite);
+            Assert.Equal(new Rect(0, 0, 100, 60), Child(more.Panel.transform, "2").GetComponent<Image>().sprite.rect);
+            Assert.Equal(new Rect(0, 0, 100, 60), more.Feature.sprite.rect);
         }
 
         [Theory]
@@ -94,6 +120,19 @@ namespace Tests
         }
 
         [Fact]
+        public void CollectedRewardStillCountsDownAfterARestartWithThePanelOpen()
+        {
+            StartLevel();
+            PlayerPrefs.SetFloat("RewardTimer", 0f);
+            PlayerPrefs.SetString("LastGameTime", DateTime.Now.AddHours(-1).ToBinary().ToString());
+            Click(OpenFreeCash().gameObject, "Collect");
+            SceneManager.LoadScene(2);
+            Engine.RunFrames(3);
+
+            Assert.StartsWith("Collect In:\n00h 29m 5", OpenFreeCash().FreeCashTimeTxt.text);
+        }
+
+        [Fact]
         public void OffersButtonShowsTapjoyContent()
         {
             StartLevel();
@@ -118,10 +157,16 @@ namespace Tests
         }
 
         [Fact]
-        public void EachWatchedVideoCreditsOnceAlsoAfterATapWithNoneLoaded()
+        public void EachWatchedVideoCreditsOnceAlsoAfterOneClosedEarlyOrATapWithNoneLoaded()
         {
             StartLevel();
+            int callbacks = 0;
+            AdsManager.Instance.OnRewardedVideoCallBack += (result, type, value) => callbacks++;
             GameObject cash = OpenFreeCash().gameObject;
+            RewardBasedVideoAd.SetTestClosedEarly(true);
+            Click(cash, "Video");
+            Engine.RunFrames(2);
+            RewardBasedVideoAd.SetTestClosedEarly(false);
             Click(cash, "Video");
             Engine.RunFrames(2);
             Click(cash, "Video");
@@ -132,6 +177,7 @@ namespace Tests
             Engine.RunFrames(2);
 
             Assert.Equal(200 + 100 * Count("OnAdRewarded"), PlayerPrefs.GetInt("GameCash"));
+            Assert.Equal(Count("OnAdRewarded"), callbacks);
         }
 
         [Fact]
@@ -262,12 +308,13 @@ namespace Tests
             Assert.True(store.gameObject.activeInHierarchy);
         }
 
-        private static LoadAssets OpenMoreGames(LoadAssets.accounts account, string name)
+        private static LoadAssets OpenMoreGames(LoadAssets.accounts account, string name, string url = null)
         {
             StartGame();
             LoadAssets more = Child(MainMenuController.Instance.transform, "MoreGames").GetComponent<LoadAssets>();
             more.Account = account;
             more.LinksData[0].Name = name;
+            more.LinksData[0].URL = url ?? more.LinksData[0].URL;
             Click(MainMenuController.Instance.gameObject, "MoreGamesButton");
             Engine.RunFrames(3);
             return more;

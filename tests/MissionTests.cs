@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Belderix.Mission;
 using Example;
 using UnityEngine;
@@ -172,13 +173,25 @@ namespace Tests
             Assert.Equal("Well Done !", Text(Popup, "Title"));
         }
 
+        [Fact]
+        public void NoUnfinishedMissionInReachOffersNothing()
+        {
+            Task offer = Task.Run(() => Offer(10000f));
+            Assert.True(offer.Wait(30000));
+            Assert.True(Logged("Random Mission is Empty"));
+            Assert.False(Popup.activeSelf);
+        }
+
         [Theory]
-        [InlineData("Yes", false)]
-        [InlineData("No", true)]
-        [InlineData(null, true)]
-        public void TimeOverOffersMoreTimeForAVideoOrFailsTheGame(string answer, bool failed)
+        [InlineData("Yes", false, false)]
+        [InlineData("Yes", false, true)]
+        [InlineData("No", true, false)]
+        [InlineData(null, true, false)]
+        public void TimeOverOffersMoreTimeForAVideoOrFailsTheGame(string answer, bool failed, bool oneText)
         {
             Offer(0f);
+            // A panel with one text hides when its time runs out.
+            Engine.SetField(Ui("MissionUIDetail").GetComponent<MissionUIDetail>(), "isOneText", oneText);
             Accept();
             Engine.RunSeconds(30f);
             Assert.Equal("Time Over", Text(Popup, "Title"));
@@ -193,8 +206,9 @@ namespace Tests
             Assert.Equal(failed, Ui("GameFailed").activeSelf);
             Assert.Equal(failed, GameController.Instance.IsPaused);
             Assert.Equal(failed ? "00 : 00" : "01 : 59", Text(Ui("MissionUIDetail"), "timerText"));
-            // Only a choice of video or the timeout stops the question's timer.
-            Assert.Equal(answer == "No", Ui("Timer").activeSelf);
+            Assert.True(Ui("MissionUIDetail").activeSelf);
+            // Every choice, and the timeout, stop the question's timer.
+            Assert.False(Ui("Timer").activeSelf);
         }
 
         [Fact]
@@ -203,6 +217,8 @@ namespace Tests
             Offer(380f);
             Accept();
             GameObject hostage = Spot("rescueMission", "hostageRescues");
+            Enter(hostage);
+            // A second collider of the player enters too.
             Enter(hostage);
             Engine.RunSeconds(30f);
             Enter(hostage, false);

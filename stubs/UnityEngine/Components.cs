@@ -45,6 +45,12 @@ namespace UnityEngine.AI
             get { return hasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid; }
         }
 
+        // The path is computed at once, so it is never pending.
+        public bool pathPending
+        {
+            get { return false; }
+        }
+
         public float remainingDistance
         {
             get { return hasPath ? Vector3.Distance(transform.position, destination) : 0f; }

@@ -317,6 +317,11 @@ namespace UnityEngine
             Engine.StopCoroutines(this, routine);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            Engine.StopCoroutines(this, routine.routine);
+        }
+
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this, null);

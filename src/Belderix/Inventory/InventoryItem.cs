@@ -108,12 +108,13 @@ namespace Belderix.Inventory
         }
 
         /// <summary>
-        /// The dialog handlers are unhooked only when the video actually starts; the fallback path
-        /// leaves them attached.
+        /// The dialog handlers are unhooked on both paths, so OK on the no-video notice buys
+        /// nothing.
         /// </summary>
         void WatchVideo() {
             if (AdsManager.Instance && AdsManager.Instance.HasRewardedVideo()) {
                 Dialog.Instance.getActivePopup().SetActive(false);
+                AdsManager.Instance.OnRewardedVideoCallBack -= WatchVideoCallBack;
                 AdsManager.Instance.OnRewardedVideoCallBack += WatchVideoCallBack;
 				AdsManager.Instance.ShowRewardedVideo(RewardType.InventoryItem,( int)(itemDetail.detail.pickAmount));
                 Dialog.NoButton -= BuyItem;
@@ -121,6 +122,8 @@ namespace Belderix.Inventory
             } else {
                 Dialog.Instance.getActivePopup().SetActive(false);
                 Dialog.Instance.Show("Video Not Available !", null, "OK", " Check your internet connection and try again ..", null, false);
+                Dialog.NoButton -= BuyItem;
+                Dialog.YesButton -= WatchVideo;
             }
         }
 
@@ -128,7 +131,7 @@ namespace Belderix.Inventory
             AdsManager.Instance.OnRewardedVideoCallBack -= WatchVideoCallBack;
             if (result == RewardVideoResults.Completed && type == RewardType.InventoryItem) {
                 itemDetail.detail.amount    += itemDetail.detail.pickAmount;
-                itemDetail.SetPickUpDetail ();
+                itemDetail.SetDetail ();
                 Dialog.Instance.Show ("Congratulations !", null, "OK", itemDetail.detail.pickAmount + " Is Added in Your Inventory", itemDetail.detail.ivSprite, true);
             }
         }
@@ -143,7 +146,7 @@ namespace Belderix.Inventory
                 if (InventorySystem.Instance.getMainMenuManager.GetTotalCashCount() >= itemDetail.detail.priceInCash) {
                     itemDetail.detail.amount    += itemDetail.detail.pickAmount;
                     InventorySystem.Instance.getMainMenuManager.consumeCash (itemDetail.detail.priceInCash);
-                    itemDetail.SetPickUpDetail ();
+                    itemDetail.SetDetail ();
                     Dialog.Instance.Show ("Congratulations !", null, "OK", itemDetail.detail.pickAmount + " Is Added in Your Inventory", null, false);
                 }
                 else {
@@ -170,7 +173,7 @@ namespace Belderix.Inventory
             if (result && sku == itemDetail.detail.inappSKU) {
                 itemDetail.detail.purchased = true;
                 itemDetail.detail.amount    += itemDetail.detail.pickAmount;
-                itemDetail.SetPickUpDetail ();
+                itemDetail.SetDetail ();
                 Dialog.Instance.Show ("Congratulations !", null,"OK", " You Have been successfuly purchase the product", itemDetail.detail.ivSprite, true);
             }
             AdsManager.Instance.OnItemPurchased -= BuyButtonCallBack;

@@ -43,6 +43,8 @@ namespace Belderix.Mission
 
         private float tempHealth;
 
+        private Coroutine recovery;
+
         private void Start()
         {
             agent = GetComponent<NavMeshAgent>();
@@ -71,15 +73,17 @@ namespace Belderix.Mission
         }
 
         /// <summary>
-        /// Starts recovery only while triggered and not yet rescued.
+        /// Starts recovery only while triggered and not yet rescued; a recovery already running is
+        /// stopped first, so only one runs.
         /// </summary>
         public void Rescue(bool isTrue)
         {
             isTrigger = isTrue;
 
-            StopCoroutine(HealthRecovery());
+            if (recovery != null)
+                StopCoroutine(recovery);
             if (!isRescue && isTrigger)
-                StartCoroutine(HealthRecovery());
+                recovery = StartCoroutine(HealthRecovery());
         }
 
         /// <summary>
@@ -140,7 +144,7 @@ namespace Belderix.Mission
             else
             {
                 StopCoroutine(HealthRecovery());
-                StartCoroutine(HealthRecovery());
+                recovery = StartCoroutine(HealthRecovery());
             }
         }
 
@@ -155,6 +159,7 @@ namespace Belderix.Mission
             yield return new WaitForSeconds(5);
 
             agent.SetDestination(targetPoint.position);
+            yield return new WaitUntil(() => !agent.pathPending);
             // Only a complete path starts the run; otherwise the hostage stays in place.
             if (agent.pathStatus == NavMeshPathStatus.PathComplete)
             {

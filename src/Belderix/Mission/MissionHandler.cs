@@ -135,9 +135,9 @@ namespace Belderix.Mission
             yield return new WaitForSeconds(nextMissionTime);
             currentMission = getRandomMission();
             // If nothing lies beyond the minimum distance, the minimum is dropped to 0 permanently
-            // and the search retried; with every mission complete the loop ends and currentMission
-            // stays null.
-            while (completedCount < maxCount && currentMission == null)
+            // and the search retried once; with every mission complete, or none within reach,
+            // currentMission stays null.
+            if (completedCount < maxCount && currentMission == null)
             {
                 minMissionDist = 0f;
                 currentMission = getRandomMission();

@@ -242,6 +242,9 @@ namespace Belderix.Mission
         /// </summary>
         void TimeEnd()
         {
+            // A panel with one text was hidden as the time ran out, which ended the countdown
+            // before it could clear this flag.
+            isMissionStart = false;
             GameController.Instance.IsPaused = true;
             GameController.Instance.uiController.End += TimeEnds;
             GameController.Instance.uiController.StartTimer(10f);
@@ -265,6 +268,8 @@ namespace Belderix.Mission
 
         void EndMission()
         {
+            GameController.Instance.uiController.StopTimer();
+            GameController.Instance.uiController.End -= TimeEnds;
             GameController.Instance.OnGameFailed();
             Dialog.NoButton -= EndMission;
             Dialog.YesButton -= WatchVideo;
@@ -290,15 +295,20 @@ namespace Belderix.Mission
 
         /// <summary>
         /// Only a completed video of the inventory-item type restarts the clock, using the reward
-        /// value as seconds, and unpauses. Any other result leaves the game paused.
+        /// value as seconds, and unpauses. Any other result fails the game.
         /// </summary>
         void RewardedVideoFinesh(RewardVideoResults result, RewardType type, int value)
         {
             Dialog.Instance.getActivePopup().SetActive(false);
             if (result == RewardVideoResults.Completed && type == RewardType.InventoryItem)
             {
+                gameObject.SetActive(true);
                 StartTime(value);
                 GameController.Instance.IsPaused = false;
+            }
+            else
+            {
+                GameController.Instance.OnGameFailed();
             }
             AdsManager.Instance.OnRewardedVideoCallBack -= RewardedVideoFinesh;
         }
