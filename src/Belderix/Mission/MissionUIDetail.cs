@@ -260,8 +260,6 @@ namespace Belderix.Mission
         /// </summary>
         void TimeEnds()
         {
-            GameController.Instance.uiController.End -= TimeEnds;
-            GameController.Instance.uiController.StopTimer();
             Dialog.Instance.getActivePopup().SetActive(false);
             EndMission();
         }
