@@ -10,7 +10,7 @@ namespace Belderix.AI
 	/// Every implementer must supply all of these calls. Adding a member here breaks each existing
 	/// implementation until it adds that member too.
 	/// </summary>
-	public interface AnimtorInterface 
+	public interface AnimatorInterface
 	{
 		
 		void StrafeAmmount(float ammount);
