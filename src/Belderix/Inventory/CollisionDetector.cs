@@ -13,7 +13,7 @@ namespace Belderix.Inventory
     {
 
         private                  PickUpItem   pickUpScript;
-        private                  KeySystem    keySytem;
+        private                  KeySystem    keySystem;
         private                  BombPlantingPoint bombPoint;
         private                  PlantedBombBehaviour enemyBomb;
         private void OnTriggerEnter(Collider col) {
@@ -42,9 +42,9 @@ namespace Belderix.Inventory
                 // Layer 31 holds key objects; an object named "Pool" without a KeySystem fails the
                 // game on both entry and exit.
                 case 31:
-                    keySytem = actionObject.GetComponent<KeySystem> ();
-                    if (keySytem) {
-                        keySytem.ShowButton (action);
+                    keySystem = actionObject.GetComponent<KeySystem> ();
+                    if (keySystem) {
+                        keySystem.ShowButton (action);
                     } else if (actionObject.name == "Pool") {
                         GameController.Instance.OnGameFailed ();
 

@@ -239,7 +239,7 @@ namespace Belderix.Mission
             // Progress counts only for the active mission of the matching type.
             if (hasMission && currentMission.type == type)
             {
-                currentMission.UpadteMission();
+                currentMission.UpdateMission();
                 print("cur value" + currentMission.currentValue);
 
                 missionDetail.UpdateMission(new MissionDetail
@@ -274,7 +274,7 @@ namespace Belderix.Mission
             /// Adds one; an incremented mission completes only when the count reaches maxValue,
             /// otherwise any single update completes it.
             /// </summary>
-            public virtual void UpadteMission()
+            public virtual void UpdateMission()
             {
                 currentValue += 1;
                 if (isIncremented && currentValue < maxValue)
@@ -315,7 +315,7 @@ namespace Belderix.Mission
             /// The check runs before base increments, so it counts the update in progress: with
             /// maxValue 3 the spots hide on the update that moves currentValue from 2 to 3.
             /// </summary>
-            public override void UpadteMission()
+            public override void UpdateMission()
             {
                 if (!isIncremented || currentValue + 1 >= maxValue)
                 {
@@ -330,7 +330,7 @@ namespace Belderix.Mission
                     GameController.Instance.menuManager.UpdateAchievements(Achievements.Type.BombPlant, 1);
                     GameController.Instance.menuManager.UpdateStatistics(Statistics.Type.BombPlant, 1);
                 }
-                base.UpadteMission();
+                base.UpdateMission();
             }
 
             public override Transform getTarget()
@@ -368,7 +368,7 @@ namespace Belderix.Mission
                 name = "Bomb Defuse Mission";
             }
 
-            public override void UpadteMission()
+            public override void UpdateMission()
             {
                 if (!isIncremented || currentValue + 1 >= maxValue)
                 {
@@ -383,7 +383,7 @@ namespace Belderix.Mission
                     GameController.Instance.menuManager.UpdateAchievements(Achievements.Type.BombDefuse, 1);
                     GameController.Instance.menuManager.UpdateStatistics(Statistics.Type.BombDefuse, 1);
                 }
-                base.UpadteMission();
+                base.UpdateMission();
             }
 
             public override Transform getTarget()
@@ -424,7 +424,7 @@ namespace Belderix.Mission
                 name = "Sniper Enemy";
             }
 
-            public override void UpadteMission()
+            public override void UpdateMission()
             {
                 if (!isIncremented || currentValue + 1 >= maxValue)
                 {
@@ -437,7 +437,7 @@ namespace Belderix.Mission
                     }
                     GameController.Instance.menuManager.UpdateAchievements(Achievements.Type.SniperEnemy, 1);
                 }
-                base.UpadteMission();
+                base.UpdateMission();
             }
 
             public override Transform getTarget()
@@ -478,10 +478,10 @@ namespace Belderix.Mission
                 return null;
             }
 
-            public override void UpadteMission()
+            public override void UpdateMission()
             {
                 // Checks completion after base runs, so hostages are freed on the completing update.
-                base.UpadteMission();
+                base.UpdateMission();
                 if (isMissionCompleted)
                 {
                     foreach (GameObject g in hostageRescues)

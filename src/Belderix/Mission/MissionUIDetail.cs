@@ -218,7 +218,7 @@ namespace Belderix.Mission
             {
                     gameObject.SetActive(false);
                     isMissionStart = false;
-                    MissionHandler.Instance. completedCount++;
+                    MissionHandler.Instance.completedCount++;
                     MissionHandler.Instance.StartCounter();
                 
             }
@@ -281,7 +281,7 @@ namespace Belderix.Mission
         {
             if (AdsManager.Instance && AdsManager.Instance.HasRewardedVideo())
             {
-                AdsManager.Instance.OnRewardedVideoCallBack += RewardedVideoFinesh;
+                AdsManager.Instance.OnRewardedVideoCallBack += RewardedVideoFinished;
                 AdsManager.Instance.ShowRewardedVideo(RewardType.InventoryItem, 120);
 
                 GameController.Instance.uiController.StopTimer();
@@ -295,7 +295,7 @@ namespace Belderix.Mission
         /// Only a completed video of the inventory-item type restarts the clock, using the reward
         /// value as seconds, and unpauses. Any other result fails the game.
         /// </summary>
-        void RewardedVideoFinesh(RewardVideoResults result, RewardType type, int value)
+        void RewardedVideoFinished(RewardVideoResults result, RewardType type, int value)
         {
             Dialog.Instance.getActivePopup().SetActive(false);
             if (result == RewardVideoResults.Completed && type == RewardType.InventoryItem)
@@ -308,7 +308,7 @@ namespace Belderix.Mission
             {
                 GameController.Instance.OnGameFailed();
             }
-            AdsManager.Instance.OnRewardedVideoCallBack -= RewardedVideoFinesh;
+            AdsManager.Instance.OnRewardedVideoCallBack -= RewardedVideoFinished;
         }
     }
 
