@@ -218,14 +218,12 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
     IEnumerator CheckConsent()
     {
-        string url = consentUrl;
-        WWW request = new WWW(url);
+        WWW request = new WWW(consentUrl);
         yield return request;
 
         if (!(string.IsNullOrEmpty(request.text) || request.text.Length == 0))
         {
-            string temp = request.text;
-            string[] results = temp.Split(new string[] { "countryCode" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] results = request.text.Split(new string[] { "countryCode" }, StringSplitOptions.RemoveEmptyEntries);
             countryCode = results.GetValue(1).ToString().Substring(3, 2);
         }
         StartConsent();
@@ -317,11 +315,9 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
     void RequestBannerBottom()
     {
-        string adUnitId = admobBannerBottomId;
-
         if (!TestMode)
         {
-            bannerViewBottom = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Bottom);
+            bannerViewBottom = new BannerView(admobBannerBottomId, AdSize.SmartBanner, AdPosition.Bottom);
         }
         else
         {
@@ -374,11 +370,9 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
     void RequestBannerTop()
     {
-        string adUnitId = admobBannerTopId;
-
         if (!TestMode)
         {
-            bannerViewTop = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Top);
+            bannerViewTop = new BannerView(admobBannerTopId, AdSize.SmartBanner, AdPosition.Top);
         }
         else
         {
@@ -428,11 +422,9 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
     void RequestBannerRectangle()
     {
-        string adUnitId = admobBannerRectId;
-
         if (!TestMode)
         {
-            bannerViewRect = new BannerView(adUnitId, AdSize.MediumRectangle, ConvertPixelsToDP(0), ConvertPixelsToDP(200));
+            bannerViewRect = new BannerView(admobBannerRectId, AdSize.MediumRectangle, ConvertPixelsToDP(0), ConvertPixelsToDP(200));
         }
         else
         {
@@ -569,8 +561,6 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
     void RequestRewardedVideo()
     {
-        string adUnitId = admobRewardBasedVideoAdId;
-
         rewardedRequest = new AdRequest.Builder().Build();
         // RewardBasedVideoAd.Instance is a shared singleton, so there is one rewarded video slot
         // for the whole app.
@@ -578,7 +568,7 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
         if (!TestMode)
         {
-            rewardBasedVideo.LoadAd(rewardedRequest, adUnitId);
+            rewardBasedVideo.LoadAd(rewardedRequest, admobRewardBasedVideoAdId);
         }
         else
         {
@@ -674,10 +664,6 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
 
     void InitializeOpenIab()
     {
-        var androidKey = base64Key;
-        var yandexKey = base64Key;
-        var slidemeKey = base64Key;
-
         // One base64Key is registered for three stores, but only Google is listed as preferred and
         // available.
         Options o = new Options
@@ -690,9 +676,9 @@ public class AdsManager : MonoBehaviour,AdsPlacement {
             availableStoreNames = new[] { OpenIAB_Android.STORE_GOOGLE },
             storeKeys = new Map
             {
-                { OpenIAB_Android.STORE_GOOGLE, androidKey },
-                { OpenIAB_Android.STORE_YANDEX, yandexKey },
-                { OpenIAB_Android.STORE_SLIDEME, slidemeKey }
+                { OpenIAB_Android.STORE_GOOGLE, base64Key },
+                { OpenIAB_Android.STORE_YANDEX, base64Key },
+                { OpenIAB_Android.STORE_SLIDEME, base64Key }
             },
             storeSearchStrategy = SearchStrategy.INSTALLER_THEN_BEST_FIT
         };

@@ -95,7 +95,7 @@ public class AdsTestManager : MonoBehaviour
     {
         // The handler is attached before the purchase starts, so a result raised during the call
         // still reaches it.
-        AdsManager.Instance.OnItemPurchased += new AdsManager.OnInappItemPurchase(Instance_OnItemPurchased);
+        AdsManager.Instance.OnItemPurchased += Instance_OnItemPurchased;
         AdsManager.Instance.PurchaseProduct(InAppID);
     }
 

@@ -114,7 +114,7 @@ public class DialogBox : MonoBehaviour
       case "RemoveAdsPopUp":
         if (AdsManager.Instance != null)
         {
-          AdsManager.Instance.OnItemPurchased += new AdsManager.OnInappItemPurchase(this.Instance_OnPurchaseSucceedCallBack);
+          AdsManager.Instance.OnItemPurchased += this.Instance_OnPurchaseSucceedCallBack;
           AdsManager.Instance.PurchaseProduct("remove_ads");
         }
         break;
@@ -160,9 +160,9 @@ public class DialogBox : MonoBehaviour
   private void Instance_OnPurchaseSucceedCallBack(bool result, string sku)
   {
     // Only a successful purchase of this exact product unlocks ad removal.
-    if (!result || !(sku == "remove_ads"))
+    if (!result || sku != "remove_ads")
       return;
     PlayerPrefs.SetString("RemoveAds", "true");
-    AdsManager.Instance.OnItemPurchased -= new AdsManager.OnInappItemPurchase(this.Instance_OnPurchaseSucceedCallBack);
+    AdsManager.Instance.OnItemPurchased -= this.Instance_OnPurchaseSucceedCallBack;
   }
 }

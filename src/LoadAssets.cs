@@ -210,19 +210,6 @@ public class LoadAssets : MonoBehaviour
 	{
 
 		Debug.Log (Panel.rect);
-		Rect rect = Panel.rect;
-		rect.Set(Panel.rect.x ,Panel.rect.y,Panel.rect.width,Panel.rect.height);
-		float SingleCell =  Panel.rect.width / columnCount;
-	
-
-		float ratio = SingleCell / Cell.rect.width;
-		float quantity = Cell.rect.width * ratio;
-
-
-		  
-		float length = quantity * URL.Length;
-		float max= length * URL.Length;
-
 
 		// Each side grows by 40 units per URL entry, so 5 entries widen the panel 200 to the left
 		// and 200 to the right.
@@ -238,9 +225,8 @@ public class LoadAssets : MonoBehaviour
 
 	IEnumerator GetGamesLinks(int Index)
 	{
-		var url = URL [Index];
 		Texture2D texture = new Texture2D (1, 1);
-		var www = new WWW (url);
+		var www = new WWW (URL [Index]);
 
 		
 
@@ -262,9 +248,8 @@ public class LoadAssets : MonoBehaviour
 
 	IEnumerator GetFeature(int counter)
 	{
-		var url = FeatureURL;
 		Texture2D texture2 = new Texture2D(1,1);
-		var www = new WWW(url);
+		var www = new WWW(FeatureURL);
 		
 		yield return www;
 		if (www.error != null)
@@ -282,7 +267,7 @@ public class LoadAssets : MonoBehaviour
 		// OpenURL[counter-1].
 		counter++;
 
-		GameObject newItem =  GameObject.Instantiate(ItemPrefeb) as GameObject;
+		GameObject newItem =  GameObject.Instantiate(ItemPrefeb);
 		newItem.name = counter.ToString();
 		newItem.SetActive(true);
 		newItem.transform.SetParent(Panel.transform, false);

@@ -502,7 +502,7 @@ namespace Belderix.Mission
                 {
                     if (g != null)
                     {
-                        g.gameObject.SetActive(true);
+                        g.SetActive(true);
                     }
                 }
                 base.SetMission();
